@@ -1,0 +1,31 @@
+using Obratia.Dib;
+using Obratia.Dib.Media;
+
+namespace Obratia.Dib.ContainerFramework
+{
+    public partial class ContainerReader : Container
+    {
+        unsafe private CContainerReader *reader;
+        /// <summary>
+        /// When disposing, the native reader is deleted first, and base cleanup runs even if that
+        /// throws.
+        /// </summary>
+        unsafe override protected void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    DeleteInternal();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+                return;
+            }
+            base.Dispose(false);
+        }
+
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Runtime.InteropServices;
+
+using Obratia.Dib;
+using Obratia.Managed.Media;
+using Obratia.Managed.Net;
+
+namespace Obratia.Managed.Pipeline
+{
+	public partial class PipelineClip : ClipHandle
+	{
+		/// <summary>
+		/// The numbers come from the native clip state, not from declaration order: Closing is 3,
+		/// Closed is 4 and Failed is 5.
+		/// </summary>
+		public enum ClipState
+		{
+			Waiting = 0,
+			Opening = 1,
+			Opened = 2,
+			Failed = 5,
+			Closed = 4,
+			Closing = 3
+		}
+
+		public unsafe PipelineClip( CPipelineClip* @internal ) : base( @internal )	{ }
+
+		public unsafe string Path
+		{
+			// Path is write-only. The value is first converted to a native string and then passed
+			// as a byte pointer.
+			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); CSharp.PipelineClipGetNameByString( this.Object, CSharp.StringGetSBytePointer( str.Object ) ) ; }
+		}
+		
+		public unsafe string Tape
+		{
+			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); CSharp.PipelineClipSetTitle( this.Object, CSharp.StringGetSBytePointer( str.Object ) ) ; }
+		}
+		
+		public unsafe PipelineFileNamingConvention NamingConvention
+		{
+			// The wrapper is built from the native object before the local pointer is destroyed
+			// and cleared.
+			get { CPipelineFileNamingConvention* n = null; PipelineFileNamingConvention o = null; n = CSharp.PipelineClipGetFileNamingConvention( this.Object ); o = new PipelineFileNamingConvention( n ); if( n != null ) { CSharp.ObjectDestroy((CObject*)n); n = null; } return o; }
+			set { CSharp.PipelineClipSetFileNamingConvention( this.Object, value.Object ); }
+		}
+		
+		public unsafe PipelineMetadata Metadata
+		{
+			// The local native pointer is destroyed once the wrapper exists.
+			get { CPipelineMetadata* n = null; PipelineMetadata o = null; n = CSharp.PipelineClipGetMetadata( this.Object ); o = new PipelineMetadata( n ); CSharp.ObjectDestroy((CObject*)n); return o; }
+			set { CSharp.PipelineClipSetMetadata( this.Object, value.Object ); }
+		}
+		public unsafe PipelinePresentation Presentation
+		{
+			get { CPipelinePresentation* n = null; PipelinePresentation o = null; n = CSharp.PipelineClipGetPresentation( this.Object ); o = new PipelinePresentation( n ); if( n != null ) { CSharp.ObjectDestroy((CObject*)n); n = null; } return o; }
+		}
+
+		/// <summary>
+		/// The cast assumes the native call returns one of the ClipState values.
+		/// </summary>
+		public unsafe ClipState State { get { return (ClipState) CSharp.PipelineClipGetClipState( this.Object ); } }
+
+		/// <summary>
+		/// Duration counts frames, as reported by the native frame count.
+		/// </summary>
+		public unsafe int Duration { get { return CSharp.PipelineClipGetFrameCount( this.Object ); } }
+
+		public unsafe int ReaderDuration { get { return CSharp.PipelineClipGetStatus( this.Object ); } }
+
+		public unsafe Obratia.Managed.Media.TimeCode MediaStart
+		{
+			set { CSharp.PipelineClipSeek( this.Object, *value.Value ); }
+		}
+ 
+		/// <summary>
+		/// BeginReading and EndReading make the same native call with the given time.
+		/// </summary>
+		public unsafe Result BeginReading(Obratia.Managed.Media.TimeCode time)
+		{
+			return (Result) CSharp.PipelineClipGetFrameAt(this.Object, *time.Value);
+		}
+		/// <summary>
+		/// All three frame wrappers are dereferenced, so none of them may be null.
+		/// </summary>
+		public unsafe Result ReadMedia(Obratia.Managed.Media.TimeCode time, RtpVideoFrame video, RtpAudioFrame audio, RtpApplicationFrame application)
+		{
+			return (Result) CSharp.PipelineClipReadFrames(this.Object, *time.Value, video.Object, audio.Object, application.Object);
+		}
+		public unsafe Result EndReading(Obratia.Managed.Media.TimeCode time)
+		{
+			return (Result) CSharp.PipelineClipGetFrameAt(this.Object, *time.Value);
+		}
+
+		#region Managed Version and Equality
+
+		[return : MarshalAs(UnmanagedType.U1)]
+		public override bool Equals(Object o)
+		{
+			// Clips compare equal when their Identifier values match, whatever native pointer each
+			// holds.
+			if ( o == null ) return false;
+
+			PipelineClip p = o as PipelineClip;
+			if ( p == null ) return false;
+
+			Guid g = p.Identifier;
+
+			return Identifier == g;
+		}
+
+		#endregion
+
+		private void DisposeManaged() { }
+		
+		/// <summary>
+		/// The try/finally makes the base release the native clip even if managed cleanup throws.
+		/// </summary>
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool o)
+		{
+			if ( o )
+			{
+				try { DisposeManaged(); }
+				finally { base.Dispose( true ); }
+			}
+			else base.Dispose( false );
+		}
+	}
+}

@@ -1,0 +1,364 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Xml.Serialization;
+using Obratia.Dib;
+
+namespace Obratia.Managed.Pipeline
+{
+	public class PipelineFileNamingConvention : PipelineConventionHandle
+	{
+		/// <summary>
+		/// These tokens are public constants, so callers compile their text in. Changing a value
+		/// means recompiling every caller.
+		/// </summary>
+		public const string DateToken = "$Date$";
+
+		public const string TimeToken = "$Time$";
+
+		public const string MarkInToken = "$MarkIn$";
+
+		public const string MarkOutToken = "$MarkOut$";
+
+		public const string CounterToken = "$Counter$";
+
+		public const string PipelineToken = "$Pipeline$";
+
+		public const string TapeToken = "$Tape$";
+
+		public const string CodecToken = "$Codec$";
+
+		public const string FrameRateToken = "$FrameRate$";
+
+		private void ReleaseManaged()
+		{
+		}
+
+		/// <summary>
+		/// The base constructor adds a reference; the caller keeps the one it passed in.
+		/// </summary>
+		internal unsafe PipelineFileNamingConvention(CPipelineFileNamingConvention* @internal) : base(@internal)
+		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					this.ReleaseManaged();
+					return;
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+			}
+			base.Dispose(false);
+		}
+	}
+	/// <summary>
+	/// Wraps a native event. Object reinterprets the base CEvent pointer, which is valid only
+	/// because the constructor received this derived type.
+	/// </summary>
+	public class PipelineLogDeviceTapeEvent : Event
+	{
+		internal unsafe CPipelineLogDeviceTapeEvent* Object
+		{
+			get
+			{
+				CPipelineLogDeviceTapeEvent* result = (CPipelineLogDeviceTapeEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineLogDeviceTapeEvent(CPipelineLogDeviceTapeEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+
+		public unsafe string Name
+		{
+			set
+			{
+				String text = null;
+				text = String.FromString(value);
+				Module1.LogDeviceTapeEventSetName(this.Object, text.Object);
+			}
+		}
+
+		/// <summary>
+		/// The bool is marshalled as a single byte (U1) in both directions to match the native
+		/// flag.
+		/// </summary>
+		public unsafe bool Accepted
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				bool result = Module1.LogDeviceTapeEventIsAccepted(this.Object);
+				return result;
+			}
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				Module1.LogDeviceTapeEventSetAccepted(this.Object, value);
+			}
+		}
+
+		public unsafe bool Rejected
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				bool result = Module1.LogDeviceTapeEventIsRejected(this.Object);
+				return result;
+			}
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				Module1.LogDeviceTapeEventSetRejected(this.Object, value);
+			}
+		}
+	}
+	public class PipelineDeviceManualEvent : Event
+	{
+		internal unsafe CPipelineDeviceManualEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceManualEvent* result = (CPipelineDeviceManualEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceManualEvent(CPipelineDeviceManualEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+
+		public unsafe bool Manual
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				bool result = Module1.DeviceManualEventIsManual(this.Object);
+				return result;
+			}
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				Module1.DeviceManualEventSetManual(this.Object, value);
+			}
+		}
+	}
+	public class PipelineDeviceDisconnectedEvent : Event
+	{
+		internal unsafe CPipelineDeviceDisconnectedEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceDisconnectedEvent* result = (CPipelineDeviceDisconnectedEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceDisconnectedEvent(CPipelineDeviceDisconnectedEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+	}
+	public class PipelineDeviceFailedEvent : Event
+	{
+		internal unsafe CPipelineDeviceFailedEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceFailedEvent* result = (CPipelineDeviceFailedEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceFailedEvent(CPipelineDeviceFailedEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+
+		public unsafe PipelineDeviceFailedEvent.ReasonCode Reason
+		{
+			get
+			{
+				// The cast does no range check. A native value outside ReasonCode comes through as
+				// an undefined enum value.
+				PipelineDeviceFailedEvent.ReasonCode result = (PipelineDeviceFailedEvent.ReasonCode)Module1.DeviceFailedEventGetReason(this.Object);
+				return result;
+			}
+		}
+
+		public enum ReasonCode
+		{
+			Command = 1,
+			Unknown = 0,
+			Local = 2,
+			Abort = 4,
+			Timeout = 3
+		}
+	}
+	public class PipelineDeviceLocalEvent : Event
+	{
+		internal unsafe CPipelineDeviceLocalEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceLocalEvent* result = (CPipelineDeviceLocalEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceLocalEvent(CPipelineDeviceLocalEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+	}
+	public class PipelineDeviceRecordInhibitEvent : Event
+	{
+		internal unsafe CPipelineDeviceRecordInhibitEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceRecordInhibitEvent* result = (CPipelineDeviceRecordInhibitEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceRecordInhibitEvent(CPipelineDeviceRecordInhibitEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+	}
+	public class PipelineDeviceTapeOutEvent : Event
+	{
+		internal unsafe CPipelineDeviceTapeOutEvent* Object
+		{
+			get
+			{
+				CPipelineDeviceTapeOutEvent* result = (CPipelineDeviceTapeOutEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineDeviceTapeOutEvent(CPipelineDeviceTapeOutEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+	}
+	public class PipelineClipEvent : Event
+	{
+		/// <summary>
+		/// These codes differ from PipelineWriterEvent.EventCode; for example, Error is 1 here and
+		/// 2 there.
+		/// </summary>
+		public enum EventCode
+		{
+			Error = 1,
+			Open = 0,
+			Close = 2
+		}
+
+		internal unsafe CPipelineClipEvent* Object
+		{
+			get
+			{
+				CPipelineClipEvent* result = (CPipelineClipEvent*)((CEvent*)base.Object);
+				return result;
+			}
+		}
+
+		public unsafe PipelineClip Clip
+		{
+			get
+			{
+				// The getter holds its own reference to the clip obtained here.
+				CPipelineClip* nativeClip = Module1.ClipEventGetClip(this.Object);
+				PipelineClip result = null;
+				// The wrapper is built before that reference is released below, so the clip is
+				// handed over before this getter's hold ends. A null clip still yields a wrapper.
+				result = new PipelineClip(nativeClip);
+				if (nativeClip != null)
+				{
+					Module1.ObjectDestroy((CObject*)nativeClip);
+					nativeClip = null;
+				}
+				PipelineClip clip = result;
+				return clip;
+			}
+		}
+
+		public unsafe Result Error
+		{
+			get
+			{
+				Result result = (Result)Module1.ClipEventGetType(this.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineClipEvent(CPipelineClipEvent* nativeEvent) : base((CEvent*)nativeEvent)
+		{
+		}
+	}
+	public class PipelineWriterEvent : PipelineClipEvent
+	{
+		public enum EventCode
+		{
+			Error = 2,
+			Open = 0,
+			Close = 3,
+			Progress = 1
+		}
+
+		/// <summary>
+		/// The base Object is hidden by this declaration, so the pointer is read through
+		/// NativeObjectWrapper and cast to the writer event.
+		/// </summary>
+		internal unsafe CPipelineWriterEvent* Object
+		{
+			get
+			{
+				CPipelineWriterEvent* result = (CPipelineWriterEvent*)((NativeObjectWrapper)this).Object;
+				return result;
+			}
+		}
+
+		public unsafe double Progress
+		{
+			get
+			{
+				double result = Module1.WriterEventGetTime(this.Object);
+				return result;
+			}
+		}
+
+		public unsafe bool Cancelled
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				bool result = Module1.WriterEventIsComplete(this.Object);
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// Hides the base Error with the same native call, reached through a cast back to the clip
+		/// event.
+		/// </summary>
+		public unsafe Result Error
+		{
+			get
+			{
+				Result result = (Result)Module1.ClipEventGetType((CPipelineClipEvent*)this.Object);
+				return result;
+			}
+		}
+
+		internal unsafe PipelineWriterEvent(CPipelineWriterEvent* nativeEvent) : base((CPipelineClipEvent*)nativeEvent)
+		{
+		}
+	}
+}

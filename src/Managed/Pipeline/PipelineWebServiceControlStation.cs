@@ -1,0 +1,29 @@
+using Obratia.Dib;
+
+namespace Obratia.Managed.Pipeline
+{
+	public class PipelineWebServiceControlStation: PipelineControlStation
+	{
+		/// <summary>
+		/// The empty try has nothing to release; the finally still runs the base disposal on both
+		/// paths.
+		/// </summary>
+		protected override void Dispose(bool o)
+		{
+			if (o)
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.Dispose(o);
+				}
+			}
+			else
+			{
+				base.Dispose(o);
+			}
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Runtime.CompilerServices;
+using Obratia.Dib;
+
+namespace Obratia.Managed
+{
+
+// represents the OLE GUID value type
+public unsafe partial class Guid : GuidHandle {
+
+// for internal use only
+internal Guid(_Guid* value) : base(value) { }
+
+#region IDisposable Members
+
+// destructor fearures deterministic finalization
+	private void Dispose() {
+	}
+
+        /// <summary>
+        /// The empty local cleanup runs first, and finally guarantees the base still deletes the
+        /// native GUID.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) {
+                try { Dispose(); } finally { base.Dispose(true); }
+            }
+            else
+            {
+                base.Dispose(false);
+            }
+
+        }
+#endregion
+
+#region Public Methods
+
+/// <summary>
+/// The converted result comes back boxed as ValueType, so callers must unbox it.
+/// </summary>
+public System.ValueType ToGuid()
+{
+	System.ValueType object_val = 
+		(System.ValueType)Convert(value);
+	return object_val;
+}
+#endregion
+}
+}

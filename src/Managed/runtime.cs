@@ -1,0 +1,11 @@
+namespace Obratia.Managed {
+	public class Runtime {
+
+        /// <summary>
+        /// Exposes Module1.amy exactly as stored, read again on every access.
+        /// </summary>
+        public static int Instances
+        { get { return Module1.amy; } }
+
+    }
+}
