@@ -2,7 +2,6 @@ using System;
 using Obratia.Dib;
 using System.Runtime.InteropServices;
 using Obratia.Managed.Pipeline;
-using Obratia.Managed.ContainerFramework;
 
 internal partial class Module1
 {

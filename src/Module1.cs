@@ -9,8 +9,6 @@ using System.Threading;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Security;
-using System.Windows.Forms;
-using Microsoft.VisualC;
 using System.Resources;
 
 internal partial class Module1 {

@@ -8,6 +8,14 @@ public unsafe partial class ByteArray : ByteArrayHandle {
 // for internal use only
 internal ByteArray(CByteArray* @object) : base(@object) { }
 
+// copies a native array into a managed one, null to null
+internal static Byte[] Convert(CByteArray* native)
+{
+	if (native == null)
+		return null;
+	return new ReadOnlySpan<Byte>(Module1.ByteArrayGetData(native), Module1.ByteArrayGetLength(native)).ToArray();
+}
+
 #region IDisposable Members
 
 // destructor fearures deterministic finalization

@@ -17,7 +17,7 @@ namespace Obratia.Managed
 		/// <summary>
 		/// Clearing the pointer prevents a second delete when Dispose and the finalizer both run.
 		/// </summary>
-		private unsafe void DisposeUnmanaged() { if( value != null ) CSharp.delete( (void*) value ); value = null; }
+		private unsafe void DisposeUnmanaged() { if( value != null ) Module1.delete( (void*) value ); value = null; }
 
 		internal unsafe CPipelineAudioMeter.Levels* Value { get { return value; } }
 

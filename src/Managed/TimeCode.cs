@@ -19,6 +19,7 @@ namespace Media {
             bool success = false;
             try
             {
+                value = (CTimeCode*)Module1.@new((uint)sizeof(CTimeCode));
                 Module1.TimeCodeSetFromSeconds(value, rate, drop);
                 success = true;
             }
@@ -37,6 +38,7 @@ namespace Media {
             bool success = false;
             try
             {
+                value = (CTimeCode*)Module1.@new((uint)sizeof(CTimeCode));
                 Module1.TimeCodeSetFromParts(value, scale, duration, modulus, drop);
                 success = true;
             }

@@ -18,7 +18,7 @@ namespace Obratia.Managed
 			this.@object = @object;
 
 			if ( this.@object != null )
-				CSharp.ObjectAddRef( (CObject*) this.@object );
+				Module1.ObjectAddRef( (CObject*) this.@object );
 		}
 	
 		private void DisposeManaged() { DisposeUnmanaged(); }
@@ -26,7 +26,7 @@ namespace Obratia.Managed
 		private unsafe void DisposeUnmanaged()
 		{
 			if ( @object != null )
-				CSharp.ObjectDestroy( (CObject*) @object );
+				Module1.ObjectDestroy( (CObject*) @object );
 			
 			// Clearing the pointer makes a second Dispose or a later finalizer do nothing.
 			@object = null;
@@ -67,7 +67,7 @@ namespace Obratia.Managed
 			this.@object = @object;
 
 			if ( this.@object != null )
-				CSharp.ObjectAddRef( (CObject*) this.@object );
+				Module1.ObjectAddRef( (CObject*) this.@object );
 		}
 	
 		private void DisposeManaged() { DisposeUnmanaged(); }
@@ -75,7 +75,7 @@ namespace Obratia.Managed
 		private unsafe void DisposeUnmanaged()
 		{
 			if ( @object != null )
-				CSharp.ObjectDestroy( (CObject*) @object );
+				Module1.ObjectDestroy( (CObject*) @object );
 			
 			@object = null;
 		}
@@ -109,7 +109,7 @@ namespace Obratia.Managed
 			this.@object = @object;
 
 			if ( this.@object != null )
-				CSharp.ObjectAddRef( (CObject*) this.@object );
+				Module1.ObjectAddRef( (CObject*) this.@object );
 		}
 	
 		private void DisposeManaged() { DisposeUnmanaged(); }
@@ -117,7 +117,7 @@ namespace Obratia.Managed
 		private unsafe void DisposeUnmanaged()
 		{
 			if ( @object != null )
-				CSharp.ObjectDestroy( (CObject*) @object );
+				Module1.ObjectDestroy( (CObject*) @object );
 			
 			@object = null;
 		}

@@ -11,6 +11,25 @@ public unsafe partial class Guid : GuidHandle {
 // for internal use only
 internal Guid(_Guid* value) : base(value) { }
 
+// converts a native GUID to a boxed System.Guid, null to null
+internal static object Convert(_Guid* value)
+{
+	return value == null ? null : (object)value->Value;
+}
+
+// GUIDs are equal when their values are
+public static bool operator ==(Guid left, Guid right)
+{
+	if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
+		return ReferenceEquals(left, right);
+	return Equals(Convert(left.value), Convert(right.value));
+}
+
+public static bool operator !=(Guid left, Guid right)
+{
+	return !(left == right);
+}
+
 #region IDisposable Members
 
 // destructor fearures deterministic finalization

@@ -25,6 +25,15 @@ internal static string Convert(CString* native)
 // for internal use only
 internal String(CString* @object) : base(@object) { }
 
+// makes a native string holding the managed one
+public static String FromString(string value)
+{
+	CString* native = Module1.StringCreate(value);
+	String managed = new String(native);
+	Module1.ObjectDestroy((CObject*)native);
+	return managed;
+}
+
 #region IDisposable Members
 
 // destructor fearures deterministic finalization

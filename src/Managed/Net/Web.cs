@@ -13,6 +13,23 @@ namespace Obratia.Managed.Net
 		{
 		}
 
+		/// <summary>
+		/// Wraps a native frame in the class of its media type.
+		/// </summary>
+		internal static unsafe RtpFrame Create(CRtpFrame* frame)
+		{
+			switch ((MediaType)Module1.RtpFrameGetMediaType(frame))
+			{
+				case MediaType.Video:
+					return new RtpVideoFrame((CRtpVideoFrame*)frame);
+				case MediaType.Audio:
+					return new RtpAudioFrame((CRtpAudioFrame*)frame);
+				case MediaType.Application:
+					return Obratia.Managed.Pipeline.PipelineApplicationFrame.Create((CPipelineApplicationFrame*)frame);
+			}
+			return new RtpFrame(frame);
+		}
+
 		private void ReleaseManaged()
 		{
 		}

@@ -11,6 +11,11 @@ namespace Obratia.Managed.Pipeline
 	public class PipelineAudioMeter : AudioMeterHandle
 	{
 		unsafe internal PipelineAudioMeter( CPipelineAudioMeter* @internal ) : base( @internal ) { }
+
+		/// <summary>
+		/// Creates a meter; the wrapper holds the only reference.
+		/// </summary>
+		unsafe public PipelineAudioMeter() : this( Module1.AudioMeterCreate() ) { Module1.ObjectDestroy( (CObject*) Object ); }
 	
 		/// <summary>
 		/// Layout: an int channel count at offset 0, then 16 floats starting at offset 4.
@@ -22,6 +27,7 @@ namespace Obratia.Managed.Pipeline
 				bool constructed = false;
 				try
 				{
+					value = (CPipelineAudioMeter.Levels*)Module1.@new((uint)sizeof(CPipelineAudioMeter.Levels));
 					// Every slot starts at float.MinValue, so channels the meter never fills hold
 					// the lowest level.
 					for ( int x = 0; x < 16; x++ )
@@ -39,13 +45,13 @@ namespace Obratia.Managed.Pipeline
 		unsafe public void GetAudioLevels( Levels average, Levels peak )
 		{
 			// Passing null for average or peak sends a null pointer to the native call.
-			CSharp.AudioMeterGetLevels( Object, average == null ? null : average.Value, peak == null ? null : peak.Value);
+			Module1.AudioMeterGetLevels( Object, average == null ? null : average.Value, peak == null ? null : peak.Value);
 		}
 		
 		unsafe public Result MeterFrame( RtpAudioFrame frame )
 		{
 			// The frame's native object is treated as a PCM audio frame.
-			return (Result) CSharp.AudioMeterProcessFrame( Object, (CPipelinePcmAudioFrame *) frame.Object );
+			return (Result) Module1.AudioMeterProcessFrame( Object, (CPipelinePcmAudioFrame *) frame.Object );
 		}
 
 		private void DisposeManaged() { }

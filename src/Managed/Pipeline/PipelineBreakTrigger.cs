@@ -18,6 +18,15 @@ namespace Obratia.Managed.Pipeline
         internal unsafe PipelineBreakTrigger(Dib.CPipelineBreakTrigger* @internal)
             : base((Dib.CPipelineTrigger*)@internal) { }
 
+        /// <summary>
+        /// Creates a trigger; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelineBreakTrigger()
+            : this(Module1.BreakTriggerCreate())
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
         internal unsafe new Dib.CPipelineBreakTrigger* Object
         {
             get

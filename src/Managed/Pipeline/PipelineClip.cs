@@ -29,48 +29,53 @@ namespace Obratia.Managed.Pipeline
 		{
 			// Path is write-only. The value is first converted to a native string and then passed
 			// as a byte pointer.
-			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); CSharp.PipelineClipGetNameByString( this.Object, CSharp.StringGetSBytePointer( str.Object ) ) ; }
+			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipGetNameByString( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
 		}
 		
 		public unsafe string Tape
 		{
-			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); CSharp.PipelineClipSetTitle( this.Object, CSharp.StringGetSBytePointer( str.Object ) ) ; }
+			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipSetTitle( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
 		}
 		
 		public unsafe PipelineFileNamingConvention NamingConvention
 		{
 			// The wrapper is built from the native object before the local pointer is destroyed
 			// and cleared.
-			get { CPipelineFileNamingConvention* n = null; PipelineFileNamingConvention o = null; n = CSharp.PipelineClipGetFileNamingConvention( this.Object ); o = new PipelineFileNamingConvention( n ); if( n != null ) { CSharp.ObjectDestroy((CObject*)n); n = null; } return o; }
-			set { CSharp.PipelineClipSetFileNamingConvention( this.Object, value.Object ); }
+			get { CPipelineFileNamingConvention* n = null; PipelineFileNamingConvention o = null; n = Module1.PipelineClipGetFileNamingConvention( this.Object ); o = new PipelineFileNamingConvention( n ); if( n != null ) { Module1.ObjectDestroy((CObject*)n); n = null; } return o; }
+			set { Module1.PipelineClipSetFileNamingConvention( this.Object, value.Object ); }
 		}
 		
 		public unsafe PipelineMetadata Metadata
 		{
 			// The local native pointer is destroyed once the wrapper exists.
-			get { CPipelineMetadata* n = null; PipelineMetadata o = null; n = CSharp.PipelineClipGetMetadata( this.Object ); o = new PipelineMetadata( n ); CSharp.ObjectDestroy((CObject*)n); return o; }
-			set { CSharp.PipelineClipSetMetadata( this.Object, value.Object ); }
+			get { CPipelineMetadata* n = null; PipelineMetadata o = null; n = Module1.PipelineClipGetMetadata( this.Object ); o = new PipelineMetadata( n ); Module1.ObjectDestroy((CObject*)n); return o; }
+			set { Module1.PipelineClipSetMetadata( this.Object, value.Object ); }
 		}
 		public unsafe PipelinePresentation Presentation
 		{
-			get { CPipelinePresentation* n = null; PipelinePresentation o = null; n = CSharp.PipelineClipGetPresentation( this.Object ); o = new PipelinePresentation( n ); if( n != null ) { CSharp.ObjectDestroy((CObject*)n); n = null; } return o; }
+			get { CPipelinePresentation* n = null; PipelinePresentation o = null; n = Module1.PipelineClipGetPresentation( this.Object ); o = new PipelinePresentation( n ); if( n != null ) { Module1.ObjectDestroy((CObject*)n); n = null; } return o; }
 		}
 
 		/// <summary>
 		/// The cast assumes the native call returns one of the ClipState values.
 		/// </summary>
-		public unsafe ClipState State { get { return (ClipState) CSharp.PipelineClipGetClipState( this.Object ); } }
+		public unsafe ClipState State { get { return (ClipState) Module1.PipelineClipGetClipState( this.Object ); } }
 
 		/// <summary>
 		/// Duration counts frames, as reported by the native frame count.
 		/// </summary>
-		public unsafe int Duration { get { return CSharp.PipelineClipGetFrameCount( this.Object ); } }
+		public unsafe int Duration { get { return Module1.PipelineClipGetFrameCount( this.Object ); } }
 
-		public unsafe int ReaderDuration { get { return CSharp.PipelineClipGetStatus( this.Object ); } }
+		/// <summary>
+		/// A copy of the clip's identifier, owned by the returned Guid.
+		/// </summary>
+		public unsafe Guid Identifier { get { return new Guid( Module1.PipelineClipGetIdentifier( this.Object ) ); } }
+
+		public unsafe int ReaderDuration { get { return Module1.PipelineClipGetStatus( this.Object ); } }
 
 		public unsafe Obratia.Managed.Media.TimeCode MediaStart
 		{
-			set { CSharp.PipelineClipSeek( this.Object, *value.Value ); }
+			set { Module1.PipelineClipSeek( this.Object, *value.Value ); }
 		}
  
 		/// <summary>
@@ -78,18 +83,18 @@ namespace Obratia.Managed.Pipeline
 		/// </summary>
 		public unsafe Result BeginReading(Obratia.Managed.Media.TimeCode time)
 		{
-			return (Result) CSharp.PipelineClipGetFrameAt(this.Object, *time.Value);
+			return (Result) Module1.PipelineClipGetFrameAt(this.Object, *time.Value);
 		}
 		/// <summary>
 		/// All three frame wrappers are dereferenced, so none of them may be null.
 		/// </summary>
 		public unsafe Result ReadMedia(Obratia.Managed.Media.TimeCode time, RtpVideoFrame video, RtpAudioFrame audio, RtpApplicationFrame application)
 		{
-			return (Result) CSharp.PipelineClipReadFrames(this.Object, *time.Value, video.Object, audio.Object, application.Object);
+			return (Result) Module1.PipelineClipReadFrames(this.Object, *time.Value, video.Object, audio.Object, application.Object);
 		}
 		public unsafe Result EndReading(Obratia.Managed.Media.TimeCode time)
 		{
-			return (Result) CSharp.PipelineClipGetFrameAt(this.Object, *time.Value);
+			return (Result) Module1.PipelineClipGetFrameAt(this.Object, *time.Value);
 		}
 
 		#region Managed Version and Equality

@@ -40,6 +40,15 @@ namespace Obratia.Managed.Pipeline
             : base((Dib.CPipelineEngine*)pEngine) { }
 
         /// <summary>
+        /// Creates the engine on the presentation; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelineControlledPlayoutEngine(PipelinePresentation presentation)
+            : this(Module1.ControlledPlayoutEngineCreate(presentation.Object))
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
+        /// <summary>
         /// The base pointer is reinterpreted as a controlled playout engine, which holds only
         /// because the constructor received one.
         /// </summary>

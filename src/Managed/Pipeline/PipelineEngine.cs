@@ -101,6 +101,26 @@ namespace Obratia.Managed.Pipeline
         SessionErrorHandler errorDelegate;
         FrameReceivedHandler frameDelegate;
         #endregion
+        #region Constructor
+        /// <summary>
+        /// Hands the four handlers to the native engine as function pointers; the engine calls back
+        /// through them. The fields keep the delegates alive as long as this wrapper.
+        /// </summary>
+        protected unsafe PipelineEngine(Dib.CPipelineEngine* @internal)
+            : base(@internal)
+        {
+            stateDelegate = raise_StateChanged;
+            eventDelegate = raise_SessionEvent;
+            errorDelegate = raise_SessionError;
+            frameDelegate = raise_FrameReceived;
+            Module1.PipelineEngineSetHandlers(@internal,
+                System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(stateDelegate),
+                System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(eventDelegate),
+                System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(errorDelegate),
+                System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(frameDelegate));
+        }
+        #endregion
+
         #region Internal Create Function
         /// <summary>
         /// Wraps a native event in the managed subclass chosen by its runtime class id, so

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using Obratia.Dib;
+using NativeObjectWrapper = Obratia.Managed.EventHandle;
 
 namespace Obratia.Managed.Pipeline
 {

@@ -4,6 +4,8 @@ namespace Obratia.Managed.Pipeline
 {
 	public class PipelineManualControlStation: PipelineControlStation
 	{
+		internal unsafe PipelineManualControlStation(CPipelineControlStation* pStation) : base(pStation) { }
+
 		/// <summary>
 		/// The empty try has nothing to release; the finally still runs the base disposal on both
 		/// paths.

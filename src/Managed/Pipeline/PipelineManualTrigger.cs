@@ -18,6 +18,15 @@ namespace Obratia.Managed.Pipeline
         internal unsafe PipelineManualTrigger(Dib.CPipelineManualTrigger* @internal)
             : base((Dib.CPipelineTrigger*)@internal) { }
 
+        /// <summary>
+        /// Creates a trigger; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelineManualTrigger()
+            : this(Module1.ManualTriggerCreate())
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
         internal unsafe new Dib.CPipelineManualTrigger* Object
         {
             get

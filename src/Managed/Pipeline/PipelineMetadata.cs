@@ -142,6 +142,14 @@ namespace Obratia.Managed.Pipeline
 		{
 		}
 
+		/// <summary>
+		/// Creates empty metadata; the wrapper holds the only reference.
+		/// </summary>
+		public unsafe PipelineMetadata() : this(Module1.MetadataCreate())
+		{
+			Module1.ObjectDestroy((CObject*)this.Object);
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)

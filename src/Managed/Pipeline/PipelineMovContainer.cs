@@ -24,8 +24,8 @@ namespace Obratia.Managed.Pipeline
 		/// </summary>
 		public unsafe int Channels
 		{
-			set { CSharp.MovContainerSetTrackCount( Object, value ); }
-			get { return CSharp.MovContainerGetTrackCount( Object ); }
+			set { Module1.MovContainerSetTrackCount( Object, value ); }
+			get { return Module1.MovContainerGetTrackCount( Object ); }
 		}
 		
 		/// <summary>
@@ -34,13 +34,13 @@ namespace Obratia.Managed.Pipeline
 		[return : MarshalAs(UnmanagedType.U1)]
 		public static unsafe bool ContainerSupportsAudio( AudioFormat format, int channels, int rate )
 		{
-			return CSharp.TimeBaseMatchesInts( (uint) format, channels, rate );
+			return Module1.TimeBaseMatchesInts( (uint) format, channels, rate );
 		}
 
 		[return : MarshalAs(UnmanagedType.U1)]
 		public static unsafe bool ContainerSupportsVideo( VideoFormat format, PipelinePresentation.Horizontal horizontal, PipelinePresentation.Vertical vertical, double rate )
 		{
-			return CSharp.TimeBaseMatchesDouble( (uint) format, (uint) horizontal, (uint) vertical, rate );
+			return Module1.TimeBaseMatchesDouble( (uint) format, (uint) horizontal, (uint) vertical, rate );
 		}
 
 		private void DisposeManaged() { }

@@ -41,6 +41,15 @@ namespace Obratia.Managed.Pipeline
             : base((Dib.CPipelineEngine*)pEngine) { }
 
         /// <summary>
+        /// Creates the engine on the presentation; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelineNullEngine(PipelinePresentation presentation)
+            : this(Module1.NullEngineCreate(presentation.Object))
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
+        /// <summary>
         /// The cast is valid only because the constructor received a CPipelineNullEngine.
         /// </summary>
         internal unsafe new Dib.CPipelineNullEngine* Object

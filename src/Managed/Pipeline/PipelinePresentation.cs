@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using Obratia.Dib;
-using Obratia.Managed.Specialized;
 using Obratia.Managed.ComponentModel;
 
 namespace Obratia.Managed.Pipeline
@@ -20,6 +19,15 @@ namespace Obratia.Managed.Pipeline
         public unsafe PipelinePresentation(CPipelinePresentation* pointer)
             : base(pointer)
         {
+        }
+
+        /// <summary>
+        /// Creates a presentation; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelinePresentation()
+            : this(Module1.PresentationCreate())
+        {
+            Module1.ObjectDestroy((CObject*)Object);
         }
 
         #endregion

@@ -38,6 +38,15 @@ namespace Obratia.Managed.Pipeline
             : base((Dib.CPipelineEngine*)@internal) { }
 
         /// <summary>
+        /// Creates the engine on the presentation; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelinePrintEngine(PipelinePresentation presentation)
+            : this(Module1.PrintEngineCreate(presentation.Object))
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
+        /// <summary>
         /// Internal-use property
         /// </summary>
         internal unsafe new Dib.CPipelinePrintEngine* Object

@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel;
 using Obratia.Dib;
-using Obratia.Managed.Runtime;
-using Obratia.Managed.Pipeline.Extensions;
-using Obratia.Managed.Specialized;
 using Obratia.Managed.ComponentModel;
 using Obratia.Managed.Media;
 
@@ -55,6 +52,11 @@ namespace Obratia.Managed.Pipeline
 
         public class VideoFormat : VideoFormatHandle
         {
+            internal unsafe VideoFormat(CPipelineQuickTimePresentation.VideoFormat* value)
+            {
+                this.value = value;
+            }
+
             /// <summary>
             /// The getters below read fixed byte offsets in the native VideoFormat struct, so they
             /// break if that struct's layout changes. Value must not be null, which holds only
@@ -131,6 +133,11 @@ namespace Obratia.Managed.Pipeline
 
         public class AudioFormat : AudioFormatHandle
         {
+            internal unsafe AudioFormat(CPipelineQuickTimePresentation.AudioFormat* value)
+            {
+                this.value = value;
+            }
+
             /// <summary>
             /// Reads fixed byte offsets in the native AudioFormat struct; Value must not have been
             /// released by Dispose.
@@ -176,6 +183,52 @@ namespace Obratia.Managed.Pipeline
                     return new string(*(sbyte**)((byte*)Value + 16));
                 }
             }
+        }
+
+        #endregion
+
+        #region Presentation
+
+        /// <summary>
+        /// Creates a QuickTime presentation (8-bit 4:2:2 at 29.97); the wrapper holds the only
+        /// reference.
+        /// </summary>
+        public unsafe PipelineQuickTimePresentation()
+            : base((CPipelinePresentation*)Module1.QuickTimePresentationCreate())
+        {
+            Module1.ObjectDestroy((CObject*)Object);
+        }
+
+        /// <summary>
+        /// Sets the video format; one QuickTime does not take leaves the old one.
+        /// </summary>
+        public unsafe Result SetFormat(Media.VideoFormat format)
+        {
+            return (Result)Module1.SetQuickTimeFormat(Object, (uint)format);
+        }
+
+        /// <summary>
+        /// Sets the frame rate; one QuickTime does not take leaves the old one.
+        /// </summary>
+        public unsafe Result SetFrameRate(double rate)
+        {
+            return (Result)Module1.SetQuickTimeFrameRate(Object, rate);
+        }
+
+        /// <summary>
+        /// The description of the presentation's video.
+        /// </summary>
+        public unsafe VideoFormat Video
+        {
+            get { return new VideoFormat(Module1.QuickTimeGetVideoFormat(Object)); }
+        }
+
+        /// <summary>
+        /// The description of the presentation's audio.
+        /// </summary>
+        public unsafe AudioFormat Audio
+        {
+            get { return new AudioFormat(Module1.QuickTimeGetAudioFormat(Object)); }
         }
 
         #endregion

@@ -124,6 +124,18 @@ namespace Obratia.Managed.Pipeline
             }
         }
 
+        /// <summary>
+        /// Drops the monitor array's reference, if one is held.
+        /// </summary>
+        private unsafe void InternalRelease()
+        {
+            if (monitor != null)
+            {
+                Module1.ObjectDestroy((CObject*)monitor);
+            }
+            monitor = null;
+        }
+
         #endregion
 
         /// <summary>

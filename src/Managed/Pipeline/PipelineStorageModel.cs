@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Obratia.Dib;
-using Obratia.Managed.Runtime;
 
 namespace Obratia.Managed.Pipeline
 {

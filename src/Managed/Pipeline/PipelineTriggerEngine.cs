@@ -42,6 +42,15 @@ namespace Obratia.Managed.Pipeline
             : base((Dib.CPipelineEngine*)@internal) { }
 
         /// <summary>
+        /// Creates the engine on the presentation; the wrapper holds the only reference.
+        /// </summary>
+        public unsafe PipelineTriggerEngine(PipelinePresentation presentation)
+            : this(Module1.TriggerEngineCreate(presentation.Object))
+        {
+            Module1.ObjectDestroy((Dib.CObject*)Object);
+        }
+
+        /// <summary>
         /// Internal-use property
         /// </summary>
         internal unsafe new Dib.CPipelineTriggerEngine* Object

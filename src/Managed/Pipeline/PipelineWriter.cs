@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Obratia.Dib;
-using Obratia.Managed.Runtime;
 
 namespace Obratia.Managed.Pipeline
 {

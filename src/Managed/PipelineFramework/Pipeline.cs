@@ -121,7 +121,7 @@ namespace Obratia.Managed.PipelineFramework
             sbyte* pHost = (sbyte*) Marshal.StringToHGlobalAnsi( host );
             frameDelegate = new PipelineFrameDelegate( PipelineFrameFunction );
             IntPtr pfDel = Marshal.GetFunctionPointerForDelegate( frameDelegate );
-            pipeline = CSharp.PipelineCreate( pHost, (_PipelineTimeBase) timeBase, (void*) pfDel);
+            pipeline = Module1.PipelineCreate( pHost, (_PipelineTimeBase) timeBase, (void*) pfDel);
             this.context = context;
             Marshal.FreeHGlobal( (IntPtr) pHost );
         }
@@ -140,6 +140,15 @@ namespace Obratia.Managed.PipelineFramework
             }
             
             return Result.UNSPECIFIED_ERROR; 
+        }
+
+        /// <summary>
+        /// Sets the callbacks that receive the video and the audio frames.
+        /// </summary>
+        public void SetCallbacks (PipelineCallback video, PipelineCallback audio)
+        {
+            videoFrameDelegate = video;
+            audioFrameDelegate = audio;
         }
 
         /// <summary>
@@ -166,7 +175,7 @@ namespace Obratia.Managed.PipelineFramework
             if (pipeline == null)
 				 return Result.UNSPECIFIED_ERROR;
 
-            return ((Result) CSharp.PipelineOpen (pipeline));
+            return ((Result) Module1.PipelineOpen (pipeline));
         }
 
         unsafe public Result Close ()
@@ -174,7 +183,7 @@ namespace Obratia.Managed.PipelineFramework
 			if (pipeline == null)
 				 return Result.UNSPECIFIED_ERROR;
 
-            return ((Result) CSharp.PipelineClose (pipeline));
+            return ((Result) Module1.PipelineClose (pipeline));
         }
 
         /// <summary>
@@ -183,7 +192,7 @@ namespace Obratia.Managed.PipelineFramework
         unsafe public void Destroy ()
         {
             if (pipeline != null)
-                CSharp.PipelineDestroy (pipeline);
+                Module1.PipelineDestroy (pipeline);
             pipeline = null;
         }
     }

@@ -19,12 +19,12 @@ namespace Obratia.Managed.PipelineFramework
 
         unsafe public IntPtr Buffer
         {
-			get { if( pipelineFrame == null ) return IntPtr.Zero; else return (IntPtr) CSharp.PipelineFrameGetBuffer(pipelineFrame); }
+			get { if( pipelineFrame == null ) return IntPtr.Zero; else return (IntPtr) Module1.PipelineFrameGetBuffer(pipelineFrame); }
         }
         
         unsafe public Int32 Length
         {
-            get { if( pipelineFrame == null ) return 0; else return (Int32) CSharp.PipelineFrameGetLength(pipelineFrame); }
+            get { if( pipelineFrame == null ) return 0; else return (Int32) Module1.PipelineFrameGetLength(pipelineFrame); }
 
         }
 
@@ -34,7 +34,7 @@ namespace Obratia.Managed.PipelineFramework
         unsafe public void Release()
         {
 			if( pipelineFrame != null )
-				CSharp.PipelineFrameRelease(pipelineFrame);
+				Module1.PipelineFrameRelease(pipelineFrame);
             pipelineFrame = null;
         }
     }

@@ -10,3 +10,17 @@ namespace Obratia.Managed.PipelineFramework
     /// </summary>
     unsafe internal delegate Result PipelineFrameDelegate( PipelineFrameType frameType, CRtpFrame *frame );
 }
+
+namespace Obratia.Managed.PipelineFramework
+{
+    /// <summary>
+    /// The kind of frame the native pipeline hands to the frame delegate.
+    /// </summary>
+    public enum PipelineFrameType
+    {
+        PipelineFrameVideo = 0,
+        PipelineFrameAudio = 1,
+        Data = 2,
+        EndOfFile = 3,
+    }
+}

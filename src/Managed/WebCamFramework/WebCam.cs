@@ -27,24 +27,24 @@ namespace Obratia.Managed.WebCamFramework
 
         unsafe public IntPtr Buffer
         {
-			get { if( webCamFrame == null ) return IntPtr.Zero; else return (IntPtr) CSharp.WebCamFrameGetBuffer(webCamFrame); }
+			get { if( webCamFrame == null ) return IntPtr.Zero; else return (IntPtr) Module1.WebCamFrameGetBuffer(webCamFrame); }
         }
         
         unsafe public Int32 Length
         {
-            get { if( webCamFrame == null ) return 0; else return (Int32) CSharp.WebCamFrameGetLength(webCamFrame); }
+            get { if( webCamFrame == null ) return 0; else return (Int32) Module1.WebCamFrameGetLength(webCamFrame); }
         }
 
         unsafe public WebCamVideoFormat VideoFormat
         {
             // With no frame this returns 0, which is not a named member.
-            get { if (webCamFrame == null) return ((WebCamVideoFormat)0); else return (WebCamVideoFormat) CSharp.WebCamFrameGetVideoFormat(webCamFrame); }
+            get { if (webCamFrame == null) return ((WebCamVideoFormat)0); else return (WebCamVideoFormat) Module1.WebCamFrameGetVideoFormat(webCamFrame); }
         }
 
         unsafe public void Release ()
         {
 			if( webCamFrame != null )
-				CSharp.WebCamFrameRelease (webCamFrame);
+				Module1.WebCamFrameRelease (webCamFrame);
             webCamFrame = null;
         }
     }
@@ -72,7 +72,7 @@ namespace Obratia.Managed.WebCamFramework
             sbyte* pPres = (sbyte*)Marshal.StringToHGlobalAnsi( presentation );
             frameDelegate = new WebCamFrameDelegate( WebCamFrameFunction );
             IntPtr pfDel = Marshal.GetFunctionPointerForDelegate(frameDelegate);
-            webCam = CSharp.WebCamCreate (pHost, pPres, (void*) pfDel);
+            webCam = Module1.WebCamCreate (pHost, pPres, (void*) pfDel);
             this.context = context;
             Marshal.FreeHGlobal((IntPtr)pHost);
             Marshal.FreeHGlobal((IntPtr)pPres);
@@ -92,6 +92,15 @@ namespace Obratia.Managed.WebCamFramework
             }
 
             return Result.UNSPECIFIED_ERROR; 
+        }
+
+        /// <summary>
+        /// Sets the callbacks that receive the video and the audio frames.
+        /// </summary>
+        public void SetCallbacks (WebCamCallback video, WebCamCallback audio)
+        {
+            videoFrameDelegate = video;
+            audioFrameDelegate = audio;
         }
 
         /// <summary>
@@ -115,7 +124,7 @@ namespace Obratia.Managed.WebCamFramework
             if (webCam == null)
                 return Result.UNSPECIFIED_ERROR;
 
-            return ((Result)CSharp.WebCamOpen(webCam));
+            return ((Result)Module1.WebCamOpen(webCam));
         }
 
         unsafe public Result Close ()
@@ -123,7 +132,7 @@ namespace Obratia.Managed.WebCamFramework
 			if (webCam == null)
 				return Result.UNSPECIFIED_ERROR;
 
-            return ((Result)CSharp.WebCamClose(webCam));
+            return ((Result)Module1.WebCamClose(webCam));
         }
 
         /// <summary>
@@ -132,7 +141,7 @@ namespace Obratia.Managed.WebCamFramework
         unsafe public void Destroy ()
         {
             if (webCam != null)
-                CSharp.WebCamDestroy (webCam);
+                Module1.WebCamDestroy (webCam);
             webCam = null;
         }
     }

@@ -8,3 +8,17 @@ namespace Obratia.Managed.WebCamFramework
     /// </summary>
     unsafe internal delegate Result WebCamFrameDelegate( WebCamFrameType frameType, CRtpFrame *frame );
 }
+
+namespace Obratia.Managed.WebCamFramework
+{
+    /// <summary>
+    /// The kind of frame the native webcam client hands to the frame delegate.
+    /// </summary>
+    public enum WebCamFrameType
+    {
+        WebCamFrameVideo = 0,
+        WebCamFrameAudio = 1,
+        Data = 2,
+        EndOfFile = 3,
+    }
+}
