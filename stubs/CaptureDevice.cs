@@ -2,13 +2,13 @@
 // In process, no sockets: any non-empty host answers, an empty host has no device. While a session is
 // open, a background thread sends at the frame rate a video frame, a PCM audio frame of a fixed test
 // tone (1 kHz at -20 dBFS, 2 channels, 48 kHz, 16-bit little-endian) and a timecode atom, and moves
-// the deck on its RS-422 port along.
+// the deck on its RS-422 port along. Unplugged (Connected false), it says so once and stops sending.
 using System;
 using System.Threading;
 
 namespace Obratia.Stubs
 {
-	internal enum DeviceFrameKind { Video, Audio, TimeCode }
+	internal enum DeviceFrameKind { Video, Audio, TimeCode, Disconnected }
 
 	internal sealed class DeviceFrame
 	{
@@ -42,6 +42,8 @@ namespace Obratia.Stubs
 
 		public Deck Deck { get; } = new Deck();
 
+		public volatile bool Connected = true;
+
 		/// <summary>
 		/// Starts sending frames to the sink, one set per frame period, until Close.
 		/// </summary>
@@ -69,6 +71,11 @@ namespace Obratia.Stubs
 			long sample = 0;
 			for (int number = 0; running; number++)
 			{
+				if (!Connected)
+				{
+					sink(new DeviceFrame { Kind = DeviceFrameKind.Disconnected, Number = number });
+					return;
+				}
 				int samples = (int)(AudioRate * (number + 1) / frameRate) - (int)(AudioRate * number / frameRate);
 				sink(new DeviceFrame { Kind = DeviceFrameKind.Video, Data = VideoPattern(number), Number = number });
 				sink(new DeviceFrame { Kind = DeviceFrameKind.Audio, Data = Tone(ref sample, samples), Number = number, Channels = AudioChannels, Rate = AudioRate });

@@ -21,7 +21,30 @@ namespace Obratia.Stubs
 		public int Position { get; private set; }
 		public int Speed { get; private set; }
 		public string Tape { get; set; } = "TAPE001";
-		public bool Local { get; set; }
+		private bool local;
+		private bool localChanged;
+
+		/// <summary>
+		/// The deck is under its own front panel's control, not the port's.
+		/// </summary>
+		public bool Local
+		{
+			get { return local; }
+			set { lock (sync) { localChanged |= value != local; local = value; } }
+		}
+
+		/// <summary>
+		/// Whether Local changed since the last call.
+		/// </summary>
+		public bool TakeLocalChange()
+		{
+			lock (sync)
+			{
+				bool changed = localChanged;
+				localChanged = false;
+				return changed;
+			}
+		}
 		public bool RecordInhibit { get; set; }
 		public int EditIn { get; private set; }
 		public int EditOut { get; private set; }

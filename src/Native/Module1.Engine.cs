@@ -345,6 +345,19 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void EngineFrame(CPipelineEngine* e, DeviceFrame frame)
 	{
+		CaptureDevice device = EngineDevice(e);
+		if (frame.Kind == DeviceFrameKind.Disconnected)
+		{
+			RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceDisconnectedEvent>(ClassId.CPipelineDeviceDisconnectedEvent, 0));
+			RaiseState(e, CPipelineEngine.State.Reconnect);
+			return;
+		}
+		if (device != null && device.Deck.TakeLocalChange())
+		{
+			CPipelineDeviceManualEvent* manual = EventCreate<CPipelineDeviceManualEvent>(ClassId.CPipelineDeviceManualEvent, 0);
+			SetManualEventFlag(manual, device.Deck.Local);
+			RaiseEvent(e, (CEvent*)manual);
+		}
 		CRtpFrame* record;
 		switch (frame.Kind)
 		{
@@ -360,7 +373,6 @@ internal unsafe partial class Module1
 			default:
 				record = FrameCreate(ClassId.CPipelineAtomFrame, 3, null, frame.Number);
 				record->Format = 0x61746F6D;
-				CaptureDevice device = EngineDevice(e);
 				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(Deck.Block(0x61, 0x0C)));
 				CAtom* time = AtomCreate(ClassId.CAtom, 1953066341, frame.Data);
 				time->Next = (int)sony;
@@ -857,7 +869,7 @@ internal unsafe partial class Module1
 	#endregion
 
 	#region Device messages
-	private static CPipelineDeviceMessage* MessageCreate(byte[] block)
+	internal static CPipelineDeviceMessage* MessageCreate(byte[] block)
 	{
 		CPipelineDeviceMessage* message = ObjectCreate<CPipelineDeviceMessage>(ClassId.CPipelineDeviceMessage);
 		message->Length = block.Length;

@@ -130,7 +130,7 @@ internal unsafe partial class Module1
 		PipelineFrameDelegate callback = Marshal.GetDelegateForFunctionPointer<PipelineFrameDelegate>((IntPtr)p->Callback);
 		device.Open(29.97, frame =>
 		{
-			if (frame.Kind == DeviceFrameKind.TimeCode)
+			if (frame.Kind != DeviceFrameKind.Video && frame.Kind != DeviceFrameKind.Audio)
 				return;
 			CRtpFrame* record = FrameCreate(frame.Kind == DeviceFrameKind.Video ? ClassId.CRtpVideoFrame : ClassId.CPipelinePcmAudioFrame, frame.Kind == DeviceFrameKind.Video ? 2 : 1, frame.Data, frame.Number);
 			Deliver(() => callback(frame.Kind == DeviceFrameKind.Video ? PipelineFrameType.PipelineFrameVideo : PipelineFrameType.PipelineFrameAudio, record), record);
