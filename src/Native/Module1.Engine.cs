@@ -373,7 +373,7 @@ internal unsafe partial class Module1
 			default:
 				record = FrameCreate(ClassId.CPipelineAtomFrame, 3, null, frame.Number);
 				record->Format = 0x61746F6D;
-				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(Deck.Block(0x61, 0x0C)));
+				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(Deck.Block(0x61, 0x0C, 0x01)));
 				CAtom* time = AtomCreate(ClassId.CAtom, 1953066341, frame.Data);
 				time->Next = (int)sony;
 				record->Atoms = (int)time;
