@@ -57,7 +57,7 @@ namespace Obratia.Stubs
 		/// </summary>
 		public byte LastError { get; private set; }
 
-		public static byte Checksum(byte[] block, int length)
+		private static byte Checksum(byte[] block, int length)
 		{
 			int sum = 0;
 			for (int i = 0; i < length; i++)
@@ -65,7 +65,7 @@ namespace Obratia.Stubs
 			return (byte)sum;
 		}
 
-		public static byte[] Block(params byte[] bytes)
+		private static byte[] Block(params byte[] bytes)
 		{
 			byte[] block = new byte[bytes.Length + 1];
 			bytes.CopyTo(block, 0);

@@ -84,7 +84,6 @@ namespace Obratia.Dib
 		[FieldOffset(24)] public int Presentation;
 		[FieldOffset(28)] public int Clips;
 		[FieldOffset(32)] public int QueueDelay;
-		[FieldOffset(36)] public int Convention;
 		[FieldOffset(40)] public void* StateHandler;
 		[FieldOffset(48)] public void* EventHandler;
 		[FieldOffset(56)] public void* ErrorHandler;
@@ -184,13 +183,12 @@ namespace Obratia.Dib
 	/// <summary>
 	/// A device on the engine's port: its state, and the preroll kept as its state value.
 	/// </summary>
-	[StructLayout(LayoutKind.Explicit, Size = 28)]
+	[StructLayout(LayoutKind.Explicit, Size = 24)]
 	public struct CPipelineDevice
 	{
 		[FieldOffset(0)] public CObject Base;
 		[FieldOffset(16)] public State Current;
 		[FieldOffset(20)] public int Value;
-		[FieldOffset(24)] public int Engine;
 
 		public enum State
 		{
@@ -278,7 +276,7 @@ namespace Obratia.Dib
 	/// A clip: its names, convention, metadata, presentation, state, the frames it holds (three
 	/// slots a frame: video, audio, atoms), its media start and identifier.
 	/// </summary>
-	[StructLayout(LayoutKind.Explicit, Size = 120)]
+	[StructLayout(LayoutKind.Explicit, Size = 104)]
 	public struct CPipelineClip
 	{
 		[FieldOffset(0)] public CObject Base;
@@ -294,8 +292,6 @@ namespace Obratia.Dib
 		[FieldOffset(52)] public int Reader;
 		[FieldOffset(56)] public CTimeCode MediaStart;
 		[FieldOffset(88)] public _Guid Identifier;
-		[FieldOffset(104)] public int Audio;
-		[FieldOffset(108)] public int Atoms;
 	}
 
 	/// <summary>

@@ -55,7 +55,7 @@ namespace Obratia.Tests
 				Assert.Equal(Result.OK, engine.SendSonyDeviceCommand(PipelineDeviceMessage.Play()));
 				Assert.Equal(Deck.Transport.Playing, deck.State);
 
-				using (PipelineDeviceMessage unknown = new PipelineDeviceMessage(Module1.MessageCreate(Deck.Block(0x20, 0x99))))
+				using (PipelineDeviceMessage unknown = new PipelineDeviceMessage(Module1.MessageCreate(Module1.SonyBlock(0x20, 0x99))))
 					Assert.Equal(Result.NOT_SUPPORTED, engine.SendSonyDeviceCommand(unknown));
 				Assert.Equal(PipelineDeviceFailedEvent.ReasonCode.Command, recorder.WaitFor<PipelineDeviceFailedEvent>().Reason);
 				Assert.Equal(Deck.UndefinedCommand, deck.LastError);

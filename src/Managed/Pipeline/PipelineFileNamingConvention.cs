@@ -85,7 +85,7 @@ namespace Obratia.Managed.Pipeline
 			{
 				String text = null;
 				text = String.FromString(value);
-				Module1.LogDeviceTapeEventSetName(this.Object, text.Object);
+				Module1.SetTapeEventName(this.Object, text.Object);
 			}
 		}
 
@@ -98,13 +98,13 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.LogDeviceTapeEventIsAccepted(this.Object);
+				bool result = Module1.GetTapeEventFlag(this.Object);
 				return result;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				Module1.LogDeviceTapeEventSetAccepted(this.Object, value);
+				Module1.SetTapeEventFlag(this.Object, value);
 			}
 		}
 
@@ -113,13 +113,13 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.LogDeviceTapeEventIsRejected(this.Object);
+				bool result = Module1.GetTapeEventSecondaryFlag(this.Object);
 				return result;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				Module1.LogDeviceTapeEventSetRejected(this.Object, value);
+				Module1.SetTapeEventSecondaryFlag(this.Object, value);
 			}
 		}
 	}
@@ -143,13 +143,13 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.DeviceManualEventIsManual(this.Object);
+				bool result = Module1.GetManualEventFlag(this.Object);
 				return result;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				Module1.DeviceManualEventSetManual(this.Object, value);
+				Module1.SetManualEventFlag(this.Object, value);
 			}
 		}
 	}

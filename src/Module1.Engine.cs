@@ -248,11 +248,11 @@ internal unsafe partial class Module1
 		ObjectDestroy((CObject*)tape);
 		if (eject)
 		{
-			EngineSend(e, device, Deck.Block(0x20, 0x0F));
+			EngineSend(e, device, SonyBlock(0x20, 0x0F));
 			((CPipelineDevice*)logDevice)->Current = CPipelineDevice.State.Ejected;
 			return EngineStop(e, 0);
 		}
-		if (EngineSend(e, device, Deck.Block(0x20, 0x01)) != 0)
+		if (EngineSend(e, device, SonyBlock(0x20, 0x01)) != 0)
 			return EngineStop(e, -19006);
 		((CPipelineDevice*)logDevice)->Current = CPipelineDevice.State.Recording;
 		return EngineRun(e, device, CPipelineEngine.State.Capture);
@@ -278,8 +278,8 @@ internal unsafe partial class Module1
 			TimeBlock(0x24, 0x31, &cue),
 			TimeBlock(0x44, 0x14, &o->Start),
 			TimeBlock(0x44, 0x15, &o->End),
-			Deck.Block(0x42, 0x30, (byte)GetPrintEditMode(printDevice), (byte)GetPrintEditFlags(printDevice)),
-			Deck.Block(0x20, preview ? (byte)0x40 : (byte)0x42),
+			SonyBlock(0x42, 0x30, (byte)GetPrintEditMode(printDevice), (byte)GetPrintEditFlags(printDevice)),
+			SonyBlock(0x20, preview ? (byte)0x40 : (byte)0x42),
 		};
 		foreach (byte[] block in edit)
 		{
@@ -373,7 +373,7 @@ internal unsafe partial class Module1
 			default:
 				record = FrameCreate(ClassId.CPipelineAtomFrame, 3, null, frame.Number);
 				record->Format = 0x61746F6D;
-				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(Deck.Block(0x61, 0x0C, 0x01)));
+				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(SonyBlock(0x61, 0x0C, 0x01)));
 				CAtom* time = AtomCreate(ClassId.CAtom, 1953066341, frame.Data);
 				time->Next = (int)sony;
 				record->Atoms = (int)time;
@@ -859,16 +859,22 @@ internal unsafe partial class Module1
 		return @event->Base.Code;
 	}
 
-	internal static bool DeviceManualEventIsManual(CPipelineDeviceManualEvent* @event) { return GetManualEventFlag(@event); }
-	internal static void DeviceManualEventSetManual(CPipelineDeviceManualEvent* @event, bool value) { SetManualEventFlag(@event, value); }
-	internal static void LogDeviceTapeEventSetName(CPipelineLogDeviceTapeEvent* @event, CString* name) { SetTapeEventName(@event, name); }
-	internal static bool LogDeviceTapeEventIsAccepted(CPipelineLogDeviceTapeEvent* @event) { return GetTapeEventFlag(@event); }
-	internal static void LogDeviceTapeEventSetAccepted(CPipelineLogDeviceTapeEvent* @event, bool value) { SetTapeEventFlag(@event, value); }
-	internal static bool LogDeviceTapeEventIsRejected(CPipelineLogDeviceTapeEvent* @event) { return GetTapeEventSecondaryFlag(@event); }
-	internal static void LogDeviceTapeEventSetRejected(CPipelineLogDeviceTapeEvent* @event, bool value) { SetTapeEventSecondaryFlag(@event, value); }
 	#endregion
 
 	#region Device messages
+	/// <summary>
+	/// A Sony 9-pin block: the bytes given (command and count, code, data), then their checksum,
+	/// the low byte of their sum.
+	/// </summary>
+	internal static byte[] SonyBlock(params byte[] bytes)
+	{
+		byte[] block = new byte[bytes.Length + 1];
+		bytes.CopyTo(block, 0);
+		foreach (byte value in bytes)
+			block[bytes.Length] += value;
+		return block;
+	}
+
 	internal static CPipelineDeviceMessage* MessageCreate(byte[] block)
 	{
 		CPipelineDeviceMessage* message = ObjectCreate<CPipelineDeviceMessage>(ClassId.CPipelineDeviceMessage);
@@ -889,8 +895,8 @@ internal unsafe partial class Module1
 	private static byte[] TimeBlock(byte command, byte code, CTimeCode* time)
 	{
 		if (time->Modulus == 0)
-			return Deck.Block(command, code, 0, 0, 0, 0);
-		return Deck.Block(command, code, Bcd(TimeCodeGetFrameField(time)), Bcd(TimeCodeGetSecondsPart(time)), Bcd(TimeCodeGetMinutes(time)), Bcd(TimeCodeGetHours(time)));
+			return SonyBlock(command, code, 0, 0, 0, 0);
+		return SonyBlock(command, code, Bcd(TimeCodeGetFrameField(time)), Bcd(TimeCodeGetSecondsPart(time)), Bcd(TimeCodeGetMinutes(time)), Bcd(TimeCodeGetHours(time)));
 	}
 
 	/// <summary>
@@ -898,13 +904,13 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static CPipelineDeviceMessage* SpeedMessage(byte forward, short speed)
 	{
-		return MessageCreate(Deck.Block(0x21, speed < 0 ? (byte)(forward + 0x10) : forward, (byte)Math.Min(255, Math.Abs((int)speed))));
+		return MessageCreate(SonyBlock(0x21, speed < 0 ? (byte)(forward + 0x10) : forward, (byte)Math.Min(255, Math.Abs((int)speed))));
 	}
 
-	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateEmpty() { return MessageCreate(Deck.Block(0x20, 0x00)); }
-	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateDefault() { return MessageCreate(Deck.Block(0x20, 0x01)); }
-	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateNull() { return MessageCreate(Deck.Block(0x20, 0x20)); }
-	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateAlt() { return MessageCreate(Deck.Block(0x20, 0x10)); }
+	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateEmpty() { return MessageCreate(SonyBlock(0x20, 0x00)); }
+	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateDefault() { return MessageCreate(SonyBlock(0x20, 0x01)); }
+	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateNull() { return MessageCreate(SonyBlock(0x20, 0x20)); }
+	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateAlt() { return MessageCreate(SonyBlock(0x20, 0x10)); }
 	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateFromTime(CTimeCode time) { return MessageCreate(TimeBlock(0x24, 0x31, &time)); }
 	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateFromError(short speed) { return SpeedMessage(0x13, speed); }
 	internal static CPipelineDeviceMessage* PipelineDeviceMessageCreateFromStatus(short speed) { return SpeedMessage(0x12, speed); }
