@@ -47,10 +47,9 @@ internal unsafe partial class Module1
 	#endregion
 
 	#region Engine
-	private static T* EngineCreate<T>(ClassId id, int type, CPipelinePresentation* presentation) where T : unmanaged
+	private static T* EngineCreate<T>(ClassId id, CPipelinePresentation* presentation) where T : unmanaged
 	{
 		CPipelineEngine* e = (CPipelineEngine*)ObjectCreate<T>(id);
-		e->Type = type;
 		e->Current = CPipelineEngine.State.Idle;
 		e->QueueDelay = DefaultQueueDelay;
 		HoldSlot(&e->Presentation, (CObject*)presentation);
@@ -59,12 +58,12 @@ internal unsafe partial class Module1
 
 	internal static CPipelineTriggerEngine* TriggerEngineCreate(CPipelinePresentation* presentation)
 	{
-		return EngineCreate<CPipelineTriggerEngine>(ClassId.CPipelineTriggerEngine, 0, presentation);
+		return EngineCreate<CPipelineTriggerEngine>(ClassId.CPipelineTriggerEngine, presentation);
 	}
 
 	internal static CPipelineLogEngine* LogEngineCreate(CPipelinePresentation* presentation)
 	{
-		CPipelineLogEngine* e = EngineCreate<CPipelineLogEngine>(ClassId.CPipelineLogEngine, 1, presentation);
+		CPipelineLogEngine* e = EngineCreate<CPipelineLogEngine>(ClassId.CPipelineLogEngine, presentation);
 		CPipelineLogDevice* device = ObjectCreate<CPipelineLogDevice>(ClassId.CPipelineLogDevice);
 		e->Device = (int)device;
 		PipelineDeviceSetStateValue((CPipelineDevice*)device, DefaultPreroll);
@@ -74,12 +73,12 @@ internal unsafe partial class Module1
 
 	internal static CPipelineScheduleEngine* ScheduleEngineCreate(CPipelinePresentation* presentation)
 	{
-		return EngineCreate<CPipelineScheduleEngine>(ClassId.CPipelineScheduleEngine, 2, presentation);
+		return EngineCreate<CPipelineScheduleEngine>(ClassId.CPipelineScheduleEngine, presentation);
 	}
 
 	internal static CPipelinePrintEngine* PrintEngineCreate(CPipelinePresentation* presentation)
 	{
-		CPipelinePrintEngine* e = EngineCreate<CPipelinePrintEngine>(ClassId.CPipelinePrintEngine, 3, presentation);
+		CPipelinePrintEngine* e = EngineCreate<CPipelinePrintEngine>(ClassId.CPipelinePrintEngine, presentation);
 		CPipelinePrintDevice* device = ObjectCreate<CPipelinePrintDevice>(ClassId.CPipelinePrintDevice);
 		e->Device = (int)device;
 		PipelineDeviceSetStateValue((CPipelineDevice*)device, DefaultPreroll);
@@ -89,12 +88,12 @@ internal unsafe partial class Module1
 
 	internal static CPipelineControlledPlayoutEngine* ControlledPlayoutEngineCreate(CPipelinePresentation* presentation)
 	{
-		return EngineCreate<CPipelineControlledPlayoutEngine>(ClassId.CPipelineControlledPlayoutEngine, 4, presentation);
+		return EngineCreate<CPipelineControlledPlayoutEngine>(ClassId.CPipelineControlledPlayoutEngine, presentation);
 	}
 
 	internal static CPipelineNullEngine* NullEngineCreate(CPipelinePresentation* presentation)
 	{
-		return EngineCreate<CPipelineNullEngine>(ClassId.CPipelineNullEngine, 5, presentation);
+		return EngineCreate<CPipelineNullEngine>(ClassId.CPipelineNullEngine, presentation);
 	}
 
 	/// <summary>
@@ -120,9 +119,7 @@ internal unsafe partial class Module1
 
 	private static void EngineDispose(CPipelineEngine* e)
 	{
-		object device;
-		if (Attached.TryRemove((int)e, out device))
-			((CaptureDevice)device).Close();
+		SessionClose((int)e);
 		if (e->Base.Id == ClassId.CPipelineTriggerEngine)
 			ClearTriggers((CPipelineTriggerEngine*)e);
 		if (e->Base.Id == ClassId.CPipelineLogEngine || e->Base.Id == ClassId.CPipelinePrintEngine)
@@ -294,9 +291,7 @@ internal unsafe partial class Module1
 
 	private static int EngineStop(CPipelineEngine* e, int result)
 	{
-		object device;
-		if (Attached.TryRemove((int)e, out device))
-			((CaptureDevice)device).Close();
+		SessionClose((int)e);
 		RaiseState(e, CPipelineEngine.State.Idle);
 		return result;
 	}

@@ -153,21 +153,12 @@ internal unsafe partial class Module1
 		}
 	}
 
-	private static int ClientClose(int client)
-	{
-		object device;
-		if (!Attached.TryRemove(client, out device))
-			return -19010;
-		((CaptureDevice)device).Close();
-		return 0;
-	}
-
-	internal static int PipelineClose(_Pipeline* p) { return ClientClose((int)p); }
+	internal static int PipelineClose(_Pipeline* p) { return SessionClose((int)p); }
 	internal static void PipelineDestroy(_Pipeline* p) { ObjectDestroy((CObject*)p); }
 
 	private static void PipelineClientDispose(_Pipeline* p)
 	{
-		ClientClose((int)p);
+		SessionClose((int)p);
 		ReleaseSlot(&p->Host);
 	}
 	#endregion
@@ -219,7 +210,7 @@ internal unsafe partial class Module1
 	internal static int WebCamClose(_WebCam* handle)
 	{
 		SetWebCamFlag((CWebCamClient*)handle, false);
-		return ClientClose((int)handle);
+		return SessionClose((int)handle);
 	}
 
 	internal static void WebCamDestroy(_WebCam* handle)
@@ -232,7 +223,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void bfa(CWebCamClient* client)
 	{
-		ClientClose((int)client);
+		SessionClose((int)client);
 		ReleaseSlot(&client->Host);
 	}
 	#endregion

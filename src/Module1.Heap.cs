@@ -27,6 +27,18 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static readonly ConcurrentDictionary<int, object> Attached = new ConcurrentDictionary<int, object>();
 
+	/// <summary>
+	/// Ends the device session a record (engine or client) has open; BAD_ORDER_ERROR without one.
+	/// </summary>
+	internal static int SessionClose(int record)
+	{
+		object device;
+		if (!Attached.TryRemove(record, out device))
+			return -19010;
+		((Obratia.Stubs.CaptureDevice)device).Close();
+		return 0;
+	}
+
 	[DllImport("libc", SetLastError = true)]
 	private static extern IntPtr mmap(IntPtr address, UIntPtr length, int protection, int flags, int descriptor, IntPtr offset);
 

@@ -72,14 +72,13 @@ namespace Obratia.Dib
 	}
 
 	/// <summary>
-	/// Every engine: its type, state, presentation, clip count and queue delay, the managed
+	/// Every engine: its state, presentation, clip count and queue delay, the managed
 	/// handlers as function pointers, and the flag at +4200. Each kind keeps its own field at +4248.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 4248)]
 	public unsafe struct CPipelineEngine
 	{
 		[FieldOffset(0)] public CObject Base;
-		[FieldOffset(16)] public int Type;
 		[FieldOffset(20)] public State Current;
 		[FieldOffset(24)] public int Presentation;
 		[FieldOffset(28)] public int Clips;
