@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using Obratia.Dib;
 using Obratia.Managed.Pipeline;
 using MediaAudio = Obratia.Managed.Media.AudioFormat;
@@ -93,7 +94,7 @@ internal unsafe partial class Module1
 	internal static CPipelineQuickTimePresentation.AudioFormat* QuickTimeGetAudioFormat(CPipelineQuickTimePresentation* p)
 	{
 		if (pcmQuality == null)
-			pcmQuality = StringGetSBytePointer(StringCreate("16-bit"));
+			pcmQuality = (sbyte*)Marshal.StringToHGlobalAnsi("16-bit");
 		CPipelineQuickTimePresentation.AudioFormat* format = (CPipelineQuickTimePresentation.AudioFormat*)@new((uint)sizeof(CPipelineQuickTimePresentation.AudioFormat));
 		format->Codec = (uint)MediaAudio.Int16Little;
 		format->Channels = Obratia.Stubs.CaptureDevice.AudioChannels;

@@ -121,7 +121,7 @@ internal unsafe partial class Module1
 	{
 		SessionClose((int)e);
 		if (e->Base.Id == ClassId.CPipelineTriggerEngine)
-			ClearTriggers((CPipelineTriggerEngine*)e);
+			TriggerEngineClearTriggers((CPipelineTriggerEngine*)e);
 		if (e->Base.Id == ClassId.CPipelineLogEngine || e->Base.Id == ClassId.CPipelinePrintEngine)
 			ReleaseSlot((int*)((byte*)e + 4248));
 		ReleaseSlot(&e->Presentation);
@@ -375,7 +375,7 @@ internal unsafe partial class Module1
 				break;
 		}
 		RaiseFrame(e, record);
-		if (e->Base.Id == ClassId.CPipelineTriggerEngine)
+		if (Attached.ContainsKey((int)e) && e->Base.Id == ClassId.CPipelineTriggerEngine)
 			TriggersWrite((CPipelineTriggerEngine*)e, record, frame.Kind);
 		ObjectDestroy((CObject*)record);
 	}
@@ -448,6 +448,20 @@ internal unsafe partial class Module1
 		}
 		ObjectGetState((CObject*)e);
 		return result;
+	}
+
+	/// <summary>
+	/// Each trigger forgets the engine before Module1.2.cs's ClearTriggers lets go of them all.
+	/// </summary>
+	internal static int TriggerEngineClearTriggers(CPipelineTriggerEngine* e)
+	{
+		ObjectGetFlags((CObject*)e);
+		int* slots = (int*)((byte*)e + 4252);
+		for (int i = 0; i < e->Count; i++)
+			if (((CPipelineTrigger*)slots[i])->Engine == (int)e)
+				((CPipelineTrigger*)slots[i])->Engine = 0;
+		ObjectGetState((CObject*)e);
+		return ClearTriggers(e);
 	}
 
 	internal static CPipelineManualTrigger* ManualTriggerCreate()

@@ -1,8 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
 using Obratia.Dib;
-using Obratia.Managed;
-using Obratia.Managed.PipelineFramework;
 using Obratia.Managed.WebCamFramework;
 using Obratia.Stubs;
 
@@ -127,30 +124,18 @@ internal unsafe partial class Module1
 			return -19010;
 		CaptureDevice device = CaptureDevice.Connect(StringText(p->Host));
 		Attached[(int)p] = device;
-		PipelineFrameDelegate callback = Marshal.GetDelegateForFunctionPointer<PipelineFrameDelegate>((IntPtr)p->Callback);
+		void* callback = p->Callback;
 		device.Open(29.97, frame =>
 		{
 			if (frame.Kind != DeviceFrameKind.Video && frame.Kind != DeviceFrameKind.Audio)
 				return;
 			CRtpFrame* record = FrameCreate(frame.Kind == DeviceFrameKind.Video ? ClassId.CRtpVideoFrame : ClassId.CPipelinePcmAudioFrame, frame.Kind == DeviceFrameKind.Video ? 2 : 1, frame.Data, frame.Number);
-			Deliver(() => callback(frame.Kind == DeviceFrameKind.Video ? PipelineFrameType.PipelineFrameVideo : PipelineFrameType.PipelineFrameAudio, record), record);
+			if (frame.Kind == DeviceFrameKind.Video)
+				HandlePipelineFrameType0(callback, record);
+			else
+				HandlePipelineFrameType1(callback, record);
 		});
 		return 0;
-	}
-
-	/// <summary>
-	/// Calls the client's callback; a callback that throws leaves the frame to be released here.
-	/// </summary>
-	private static void Deliver(Func<Result> callback, CRtpFrame* frame)
-	{
-		try
-		{
-			callback();
-		}
-		catch (Exception)
-		{
-			ObjectDestroy((CObject*)frame);
-		}
 	}
 
 	internal static int PipelineClose(_Pipeline* p) { return SessionClose((int)p); }
@@ -190,7 +175,7 @@ internal unsafe partial class Module1
 		CaptureDevice device = CaptureDevice.Connect(StringText(client->Host));
 		Attached[(int)client] = device;
 		SetWebCamFlag(client, true);
-		WebCamFrameDelegate callback = Marshal.GetDelegateForFunctionPointer<WebCamFrameDelegate>((IntPtr)client->Callback);
+		void* callback = client->Callback;
 		uint format = (uint)GetWebCamFormat(client);
 		device.Open(29.97, frame =>
 		{
@@ -202,7 +187,7 @@ internal unsafe partial class Module1
 			frame.Data.CopyTo(data, start.Length);
 			CRtpFrame* record = FrameCreate(ClassId.CRtpVideoFrame, 2, data, frame.Number);
 			record->Format = format;
-			Deliver(() => callback(WebCamFrameType.WebCamFrameVideo, record), record);
+			HandleWebCamFrameType0(callback, record);
 		});
 		return 0;
 	}

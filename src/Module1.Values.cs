@@ -12,7 +12,7 @@ internal unsafe partial class Module1
 	{
 		value = value ?? "";
 		CString* s = ObjectCreate<CString>(ClassId.CString);
-		byte[] ansi = Encoding.Latin1.GetBytes(value);
+		byte[] ansi = Encoding.UTF8.GetBytes(value);
 		byte* a = (byte*)@new((uint)ansi.Length + 1u);
 		ansi.CopyTo(new Span<byte>(a, ansi.Length));
 		char* w = (char*)@new(((uint)value.Length + 1u) * 2u);

@@ -69,17 +69,18 @@ namespace Obratia.Stubs
 			TimeSpan period = TimeSpan.FromSeconds(1.0 / frameRate);
 			DateTime next = DateTime.UtcNow;
 			long sample = 0;
+			Action<DeviceFrame> send = frame => { if (running) sink(frame); };
 			for (int number = 0; running; number++)
 			{
 				if (!Connected)
 				{
-					sink(new DeviceFrame { Kind = DeviceFrameKind.Disconnected, Number = number });
+					send(new DeviceFrame { Kind = DeviceFrameKind.Disconnected, Number = number });
 					return;
 				}
 				int samples = (int)(AudioRate * (number + 1) / frameRate) - (int)(AudioRate * number / frameRate);
-				sink(new DeviceFrame { Kind = DeviceFrameKind.Video, Data = VideoPattern(number), Number = number });
-				sink(new DeviceFrame { Kind = DeviceFrameKind.Audio, Data = Tone(ref sample, samples), Number = number, Channels = AudioChannels, Rate = AudioRate });
-				sink(new DeviceFrame { Kind = DeviceFrameKind.TimeCode, Data = BitConverter.GetBytes(number), Number = number });
+				send(new DeviceFrame { Kind = DeviceFrameKind.Video, Data = VideoPattern(number), Number = number });
+				send(new DeviceFrame { Kind = DeviceFrameKind.Audio, Data = Tone(ref sample, samples), Number = number, Channels = AudioChannels, Rate = AudioRate });
+				send(new DeviceFrame { Kind = DeviceFrameKind.TimeCode, Data = BitConverter.GetBytes(number), Number = number });
 				Deck.Advance();
 				next += period;
 				TimeSpan wait = next - DateTime.UtcNow;

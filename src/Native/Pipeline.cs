@@ -118,7 +118,7 @@ namespace Obratia.Dib
 		[FieldOffset(4248)] public int Count;
 
 		private CPipelineTriggerEngine* Self { get { return (CPipelineTriggerEngine*)Unsafe.AsPointer(ref this); } }
-		public Result ClearTriggers() { return (Result)Module1.ClearTriggers(Self); }
+		public Result ClearTriggers() { return (Result)Module1.TriggerEngineClearTriggers(Self); }
 		public int GetNumberOfTriggers() { return Module1.GetTriggerCount(Self); }
 	}
 

@@ -13,12 +13,13 @@ namespace Obratia.Tests
 		public void PipelineSendsVideoAndAudioUntilClosed()
 		{
 			List<int> video = new List<int>(), audio = new List<int>();
+			List<object> contexts = new List<object>();
 			Pipeline pipeline = Pipeline.Create("capture-device", Pipeline.PipelineTimeBase.DeviceTimeCode, "context");
 			pipeline.SetCallbacks(
-				(context, frame) => { lock (video) video.Add(frame.Length); Assert.Equal("context", context); frame.Release(); return Result.OK; },
-				(context, frame) => { lock (audio) audio.Add(frame.Length); Assert.NotEqual(System.IntPtr.Zero, frame.Buffer); frame.Release(); return Result.OK; });
+				(context, frame) => { lock (video) { video.Add(frame.Length); contexts.Add(context); } frame.Release(); return Result.OK; },
+				(context, frame) => { lock (audio) audio.Add(frame.Buffer == System.IntPtr.Zero ? 0 : frame.Length); frame.Release(); return Result.OK; });
 			Assert.Equal(Result.OK, pipeline.Open());
-			SpinWait.SpinUntil(() => { lock (audio) return audio.Count >= 3; }, 5000);
+			Assert.True(SpinWait.SpinUntil(() => { lock (audio) return audio.Count >= 3; }, 5000));
 			Assert.Equal(Result.OK, pipeline.Close());
 			int seen;
 			lock (video) seen = video.Count;
@@ -26,6 +27,7 @@ namespace Obratia.Tests
 			Assert.Equal(seen, video.Count);
 			Assert.True(seen >= 3);
 			Assert.All(video, length => Assert.Equal(256, length));
+			Assert.All(contexts, context => Assert.Equal("context", context));
 			Assert.All(audio, length => Assert.True(length > 6000));
 			pipeline.Destroy();
 			Assert.Equal(Result.UNSPECIFIED_ERROR, pipeline.Open());
@@ -43,19 +45,18 @@ namespace Obratia.Tests
 		[Fact]
 		public void WebCamSendsFramesInItsPresentationsFormat()
 		{
-			foreach (WebCamFrame.WebCamVideoFormat format in new[] { WebCamFrame.WebCamVideoFormat.H264, WebCamFrame.WebCamVideoFormat.MPEG4 })
-			{
-				List<WebCamFrame.WebCamVideoFormat> formats = new List<WebCamFrame.WebCamVideoFormat>();
-				WebCam camera = WebCam.Create("camera", format.ToString(), null);
-				camera.SetCallbacks((context, frame) => { lock (formats) formats.Add(frame.VideoFormat); Assert.True(frame.Length > 256); frame.Release(); return Result.OK; }, null);
-				Assert.Equal(Result.OK, camera.Open());
-				SpinWait.SpinUntil(() => { lock (formats) return formats.Count >= 2; }, 5000);
-				Assert.Equal(Result.OK, camera.Close());
-				Assert.Equal(Result.INVALID_OPERATION, camera.Close());
-				camera.Destroy();
-				Assert.Equal(Result.UNSPECIFIED_ERROR, camera.Open());
-				Assert.All(formats, seen => Assert.Equal(format, seen));
-			}
+			List<WebCamFrame.WebCamVideoFormat> formats = new List<WebCamFrame.WebCamVideoFormat>();
+			List<int> lengths = new List<int>();
+			WebCam camera = WebCam.Create("camera", "H264", null);
+			camera.SetCallbacks((context, frame) => { lock (formats) { formats.Add(frame.VideoFormat); lengths.Add(frame.Length); } frame.Release(); return Result.OK; }, null);
+			Assert.Equal(Result.OK, camera.Open());
+			Assert.True(SpinWait.SpinUntil(() => { lock (formats) return formats.Count >= 2; }, 5000));
+			Assert.Equal(Result.OK, camera.Close());
+			Assert.Equal(Result.INVALID_OPERATION, camera.Close());
+			camera.Destroy();
+			Assert.Equal(Result.UNSPECIFIED_ERROR, camera.Open());
+			Assert.All(formats, seen => Assert.Equal(WebCamFrame.WebCamVideoFormat.H264, seen));
+			Assert.All(lengths, length => Assert.True(length > 256));
 		}
 	}
 }

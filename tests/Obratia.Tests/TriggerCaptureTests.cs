@@ -148,6 +148,29 @@ namespace Obratia.Tests
 		}
 
 		[Fact]
+		public void ATriggerForgetsAnEngineThatLetItGo()
+		{
+			using (PipelinePresentation presentation = Recorder.Presentation("capture-device"))
+			using (PipelineManualTrigger trigger = new PipelineManualTrigger())
+			using (PipelineMetadata metadata = new PipelineMetadata())
+			{
+				PipelineTriggerEngine first = new PipelineTriggerEngine(presentation);
+				Recorder firstRecorder = new Recorder(first);
+				first.AddTrigger(trigger);
+				Assert.Equal(Result.OK, trigger.Start(null, 0, metadata));
+				first.StartCapture();
+				firstRecorder.WaitFor<PipelineClipEvent>(e => (int)e.Error == (int)PipelineClipEvent.EventCode.Open);
+				first.Dispose();
+				using (PipelineTriggerEngine second = new PipelineTriggerEngine(presentation))
+				{
+					Recorder recorder = new Recorder(second);
+					Assert.Equal(Result.OK, trigger.Stop());
+					Assert.Empty(recorder.All<PipelineClipEvent>());
+				}
+			}
+		}
+
+		[Fact]
 		public void ClipsAreEqualByIdentifier()
 		{
 			using (PipelineManualTrigger first = new PipelineManualTrigger())

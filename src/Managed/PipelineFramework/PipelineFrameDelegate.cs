@@ -9,10 +9,7 @@ namespace Obratia.Managed.PipelineFramework
     /// PipelineCreate.
     /// </summary>
     unsafe internal delegate Result PipelineFrameDelegate( PipelineFrameType frameType, CRtpFrame *frame );
-}
 
-namespace Obratia.Managed.PipelineFramework
-{
     /// <summary>
     /// The kind of frame the native pipeline hands to the frame delegate.
     /// </summary>
@@ -20,7 +17,7 @@ namespace Obratia.Managed.PipelineFramework
     {
         PipelineFrameVideo = 0,
         PipelineFrameAudio = 1,
-        Data = 2,
-        EndOfFile = 3,
+        Data = 0,
+        EndOfFile = 1,
     }
 }

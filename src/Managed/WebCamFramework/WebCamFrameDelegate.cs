@@ -7,10 +7,7 @@ namespace Obratia.Managed.WebCamFramework
     /// WebCamCreate.
     /// </summary>
     unsafe internal delegate Result WebCamFrameDelegate( WebCamFrameType frameType, CRtpFrame *frame );
-}
 
-namespace Obratia.Managed.WebCamFramework
-{
     /// <summary>
     /// The kind of frame the native webcam client hands to the frame delegate.
     /// </summary>
@@ -18,7 +15,7 @@ namespace Obratia.Managed.WebCamFramework
     {
         WebCamFrameVideo = 0,
         WebCamFrameAudio = 1,
-        Data = 2,
-        EndOfFile = 3,
+        Data = 0,
+        EndOfFile = 1,
     }
 }
