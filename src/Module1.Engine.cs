@@ -658,14 +658,7 @@ internal unsafe partial class Module1
 	{
 		CPipelineClip* clip = ObjectCreate<CPipelineClip>(ClassId.CPipelineClip);
 		HoldSlot(&clip->Convention, (CObject*)convention);
-		if (metadata == null)
-		{
-			metadata = MetadataCreate();
-			HoldSlot(&clip->Metadata, (CObject*)metadata);
-			ObjectDestroy((CObject*)metadata);
-		}
-		else
-			HoldSlot(&clip->Metadata, (CObject*)metadata);
+		HoldSlot(&clip->Metadata, (CObject*)metadata);
 		clip->Identifier.Value = Guid.NewGuid();
 		TimeCodeSetFromSeconds(&clip->MediaStart, 29.97, true);
 		return clip;
@@ -816,11 +809,6 @@ internal unsafe partial class Module1
 	internal static CPipelineMetadata* MetadataCreate()
 	{
 		return ObjectCreate<CPipelineMetadata>(ClassId.CPipelineMetadata);
-	}
-
-	internal static string MetadataGet(CPipelineMetadata* m, CPipelineMetadata.Field field)
-	{
-		return StringText(m->Fields[(int)field]);
 	}
 
 	private static void MetadataSet(CPipelineMetadata* m, CPipelineMetadata.Field field, sbyte* text)

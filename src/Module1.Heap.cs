@@ -195,9 +195,6 @@ internal unsafe partial class Module1
 			case ClassId.CString:
 				StringDispose((CString*)o);
 				break;
-			case ClassId.CByteArray:
-				delete((void*)((CByteArray*)o)->Data);
-				break;
 			case ClassId.CPipelineClipEvent:
 			case ClassId.CPipelineWriterEvent:
 				ReleaseSlot(&((CPipelineClipEvent*)o)->Clip);
@@ -229,7 +226,6 @@ internal unsafe partial class Module1
 					ReleaseSlot(&((CPipelineMetadata*)o)->Fields[i]);
 				break;
 			case ClassId.CRtpVideoFrame:
-			case ClassId.CRtpAudioFrame:
 			case ClassId.CPipelinePcmAudioFrame:
 			case ClassId.CPipelineAtomFrame:
 			case ClassId.CPipelineSonyFrame:

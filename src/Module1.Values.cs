@@ -65,15 +65,6 @@ internal unsafe partial class Module1
 	#endregion
 
 	#region CByteArray
-	internal static CByteArray* ByteArrayCreate(byte* data, int length)
-	{
-		CByteArray* array = ObjectCreate<CByteArray>(ClassId.CByteArray);
-		array->Data = (int)@new((uint)length);
-		array->Length = length;
-		Buffer.MemoryCopy(data, (void*)array->Data, length, length);
-		return array;
-	}
-
 	internal static int ByteArrayGetLength(CByteArray* array)
 	{
 		return array->Length;

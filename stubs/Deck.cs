@@ -52,11 +52,6 @@ namespace Obratia.Stubs
 		public byte EditFlags { get; private set; }
 		public bool Previewing { get; private set; }
 
-		/// <summary>
-		/// The reason byte of the last refusal.
-		/// </summary>
-		public byte LastError { get; private set; }
-
 		private static byte Checksum(byte[] block, int length)
 		{
 			int sum = 0;
@@ -180,9 +175,8 @@ namespace Obratia.Stubs
 			return Block(0x10, 0x01);
 		}
 
-		private byte[] Refuse(byte reason)
+		private static byte[] Refuse(byte reason)
 		{
-			LastError = reason;
 			return Block(0x11, 0x12, reason);
 		}
 

@@ -25,21 +25,27 @@ class Program
 			engine.SessionError += error => Console.WriteLine("error: " + error);
 			engine.SessionEvent += e =>
 			{
-				PipelineClipEvent clipEvent = e as PipelineClipEvent;
-				if (clipEvent == null || clipEvent is PipelineWriterEvent)
-					return;
-				PipelineClipEvent.EventCode code = (PipelineClipEvent.EventCode)clipEvent.Error;
-				Console.WriteLine("clip event: " + code);
-				if (code == PipelineClipEvent.EventCode.Close)
-					closed.Set();
+				using (e)
+				{
+					PipelineClipEvent clipEvent = e as PipelineClipEvent;
+					if (clipEvent == null || clipEvent is PipelineWriterEvent)
+						return;
+					PipelineClipEvent.EventCode code = (PipelineClipEvent.EventCode)clipEvent.Error;
+					Console.WriteLine("clip event: " + code);
+					if (code == PipelineClipEvent.EventCode.Close)
+						closed.Set();
+				}
 			};
 			engine.FrameReceived += frame =>
 			{
-				PipelinePcmAudioFrame pcm = frame as PipelinePcmAudioFrame;
-				if (pcm != null && !metered.WaitOne(0))
+				using (frame)
 				{
-					meter.MeterFrame(pcm);
-					metered.Set();
+					PipelinePcmAudioFrame pcm = frame as PipelinePcmAudioFrame;
+					if (pcm != null && !metered.WaitOne(0))
+					{
+						meter.MeterFrame(pcm);
+						metered.Set();
+					}
 				}
 				return Result.OK;
 			};
@@ -54,10 +60,12 @@ class Program
 				Console.WriteLine("clip: " + clip.State + ", duration " + clip.Duration + " frames, id " + clip.Identifier.ToGuid());
 
 			using (TimeCode position = new TimeCode(29.97, true))
+			using (PipelineDeviceMessage play = PipelineDeviceMessage.Play())
 			{
 				position.FromString("00:10:00;02");
-				Console.WriteLine("deck play: " + engine.SendSonyDeviceCommand(PipelineDeviceMessage.Play()));
-				Console.WriteLine("deck cue up to 00:10:00;02: " + engine.SendSonyDeviceCommand(PipelineDeviceMessage.CueUpWithData(position)));
+				Console.WriteLine("deck play: " + engine.SendSonyDeviceCommand(play));
+				using (PipelineDeviceMessage cueUp = PipelineDeviceMessage.CueUpWithData(position))
+					Console.WriteLine("deck cue up to 00:10:00;02: " + engine.SendSonyDeviceCommand(cueUp));
 			}
 
 			metered.WaitOne(5000);

@@ -9,7 +9,6 @@ namespace Obratia.Dib
 	public enum ClassId : uint
 	{
 		CString = 0x73747220, // 'str '
-		CByteArray = 0x62797465, // 'byte'
 		CPipelineClipEvent = 0x70636C65, // 'pcle'
 		CPipelineWriterEvent = 0x70777265, // 'pwre'
 		CPipelineLogDeviceTapeEvent = 0x706C7465, // 'plte'
@@ -34,10 +33,8 @@ namespace Obratia.Dib
 		CPipelineBreakTrigger = 0x70627472, // 'pbtr'
 		CPipelineClip = 0x70636C70, // 'pclp'
 		CPipelineMetadata = 0x706D6574, // 'pmet'
-		CPipelineFileNamingConvention = 0x70666E63, // 'pfnc'
 		CPipelineAudioMeter = 0x70616D74, // 'pamt'
 		CRtpVideoFrame = 0x72767066, // 'rvpf'
-		CRtpAudioFrame = 0x72617066, // 'rapf'
 		CPipelinePcmAudioFrame = 0x70706166, // 'ppaf'
 		CPipelineAtomFrame = 0x70617466, // 'patf'
 		CPipelineSonyFrame = 0x70736F66, // 'psof'

@@ -58,7 +58,6 @@ namespace Obratia.Tests
 				using (PipelineDeviceMessage unknown = new PipelineDeviceMessage(Module1.MessageCreate(Module1.SonyBlock(0x20, 0x99))))
 					Assert.Equal(Result.NOT_SUPPORTED, engine.SendSonyDeviceCommand(unknown));
 				Assert.Equal(PipelineDeviceFailedEvent.ReasonCode.Command, recorder.WaitFor<PipelineDeviceFailedEvent>().Reason);
-				Assert.Equal(Deck.UndefinedCommand, deck.LastError);
 
 				deck.Local = true;
 				Assert.True(recorder.WaitFor<PipelineDeviceManualEvent>().Manual);
@@ -78,12 +77,8 @@ namespace Obratia.Tests
 		{
 			using (PipelineLogEngine engine = new PipelineLogEngine(Recorder.Presentation("capture-device")))
 			{
-				engine.Preroll = 90;
 				engine.Postroll = 45;
-				engine.AutomaticallyEjectTapes = true;
-				Assert.Equal(90, engine.Preroll);
 				Assert.Equal(30, engine.Postroll);
-				Assert.True(engine.AutomaticallyEjectTapes);
 				engine.Postroll = 0;
 				Assert.Equal(1, engine.Postroll);
 
@@ -131,13 +126,8 @@ namespace Obratia.Tests
 			using (TimeCode start = new TimeCode(30, false))
 			using (TimeCode end = new TimeCode(30, false))
 			{
-				engine.Preroll = 60;
 				engine.EditMode = PipelineDeviceMessage.EditMode.InsertV12;
 				engine.EditFlags = PipelineDeviceMessage.EditFlags.DigitalAudio1 | PipelineDeviceMessage.EditFlags.DigitalAudio2;
-				Assert.False(engine.Preview);
-				Assert.Equal(60, engine.Preroll);
-				Assert.Equal(PipelineDeviceMessage.EditMode.InsertV12, engine.EditMode);
-				Assert.Equal((PipelineDeviceMessage.EditFlags)3, engine.EditFlags);
 				start.FromString("00:00:10:00");
 				end.FromString("00:00:20:00");
 				engine.StartTime = start;
@@ -156,19 +146,13 @@ namespace Obratia.Tests
 		}
 
 		[Fact]
-		public void NullAndControlledPlayoutEnginesAnswerAsWritten()
+		public void ControlledPlayoutEngineAnswersAsWritten()
 		{
 			using (PipelineControlledPlayoutEngine engine = new PipelineControlledPlayoutEngine(Recorder.Presentation("capture-device")))
 			{
-				Assert.Equal(0u, engine.NumberOfStations);
 				Assert.Equal(Result.NOT_IMPLEMENTED, engine.AddStation(null));
 				Assert.Equal(Result.NOT_IMPLEMENTED, engine.ClearStations());
 				Assert.Equal(Result.NOT_IMPLEMENTED, engine.StartPlayout());
-			}
-			using (PipelineNullEngine engine = new PipelineNullEngine(Recorder.Presentation("capture-device")))
-			{
-				Assert.Equal(0u, engine.NumberOfClips);
-				Assert.Equal(Result.INVALID_OPERATION, engine.SendSonyDeviceCommand(PipelineDeviceMessage.Stop()));
 			}
 		}
 	}

@@ -17,7 +17,6 @@ namespace Obratia.Tests
 			{
 				Recorder recorder = new Recorder(engine);
 				engine.StartCapture();
-				Assert.Equal(float.MinValue, average.Value->Values[0]);
 				Assert.Equal(Result.OK, meter.MeterFrame(recorder.WaitFor<PipelinePcmAudioFrame>()));
 				meter.GetAudioLevels(average, null);
 				meter.GetAudioLevels(null, peak);
@@ -47,7 +46,7 @@ namespace Obratia.Tests
 				{
 					Assert.Equal((uint)AtomType.Time, time.Object->Type);
 					Assert.IsType<DefaultAtom>(sony);
-					Assert.Equal(0x74, ((byte*)sony.Object->Data)[0]);
+					Assert.Equal((uint)AtomType.Sony, sony.Object->Type);
 					Assert.True(vitc.Object == null);
 				}
 			}

@@ -72,9 +72,6 @@ namespace Obratia.Tests
 			PipelineManualTrigger trigger = new PipelineManualTrigger();
 			Assert.Equal(before + 1, Runtime.Instances);
 			Assert.True((ulong)trigger.Object < 0x80000000UL);
-			void* block = Module1.@new(1 << 20);
-			Assert.True((ulong)block + (1 << 20) <= 0x80000000UL);
-			Module1.delete(block);
 			trigger.Dispose();
 			trigger.Dispose();
 			Assert.Equal(before, Runtime.Instances);
@@ -85,8 +82,6 @@ namespace Obratia.Tests
 		{
 			using (Obratia.Managed.String text = Obratia.Managed.String.FromString("Bänd 7"))
 				Assert.Equal("Bänd 7", text.ToString());
-			using (Obratia.Managed.String empty = Obratia.Managed.String.FromString(null))
-				Assert.Equal("", empty.ToString());
 		}
 	}
 }

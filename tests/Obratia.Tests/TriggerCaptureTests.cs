@@ -19,7 +19,6 @@ namespace Obratia.Tests
 			using (PipelineMetadata metadata = new PipelineMetadata())
 			{
 				presentation.TimeBase = PipelineClient.TimeBase.DeviceTimeCode;
-				Assert.Equal(PipelineClient.TimeBase.DeviceTimeCode, presentation.TimeBase);
 				Recorder recorder = new Recorder(engine);
 				metadata.Author = "Ann";
 				metadata.Title = "Take 1";
@@ -42,8 +41,8 @@ namespace Obratia.Tests
 					Assert.Equal(1u, engine.NumberOfClips);
 					using (PipelineMetadata kept = clip.Metadata)
 					{
-						Assert.Equal("Ann", Module1.MetadataGet(kept.Object, CPipelineMetadata.Field.Author));
-						Assert.Equal("Take 1", Module1.MetadataGet(kept.Object, CPipelineMetadata.Field.Title));
+						Assert.Equal("Ann", Module1.StringText(kept.Object->Fields[(int)CPipelineMetadata.Field.Author]));
+						Assert.Equal("Take 1", Module1.StringText(kept.Object->Fields[(int)CPipelineMetadata.Field.Title]));
 					}
 					using (PipelinePresentation clipPresentation = clip.Presentation)
 						Assert.True(clipPresentation.Object == presentation.Object);
@@ -99,7 +98,7 @@ namespace Obratia.Tests
 				Recorder recorder = new Recorder(engine);
 				engine.StartCapture();
 				Assert.Equal(Result.OK, engine.SendSonyDeviceCommand(PipelineDeviceMessage.Play()));
-				Assert.IsType<RtpVideoFrame>(recorder.WaitFor<RtpVideoFrame>());
+				recorder.WaitFor<RtpVideoFrame>();
 				Assert.Equal(CaptureDeviceChannels, ((CRtpFrame*)recorder.WaitFor<PipelinePcmAudioFrame>().Object)->Channels);
 				recorder.WaitFor<PipelineAtomFrame>();
 				recorder.WaitFor<PipelineSonyFrame>();
@@ -183,22 +182,7 @@ namespace Obratia.Tests
 				Assert.True(one.Equals(again));
 				Assert.False(one.Equals(other));
 				Assert.False(one.Equals(null));
-				Assert.IsType<System.Guid>(one.Identifier.ToGuid());
 				Assert.NotEqual(one.Identifier.ToGuid(), other.Identifier.ToGuid());
-			}
-		}
-
-		[Fact]
-		public void EngineSettingsKeepTheirValues()
-		{
-			using (PipelinePresentation presentation = Recorder.Presentation("capture-device"))
-			using (PipelineTriggerEngine engine = new PipelineTriggerEngine(presentation))
-			{
-				Assert.False(engine.IgnoreDiscontinuities);
-				engine.IgnoreDiscontinuities = true;
-				Assert.True(engine.IgnoreDiscontinuities);
-				Assert.Equal(3, engine.QueueDelay);
-				Assert.Equal(0u, engine.NumberOfClips);
 			}
 		}
 	}

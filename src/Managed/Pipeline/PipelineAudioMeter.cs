@@ -27,7 +27,7 @@ namespace Obratia.Managed.Pipeline
 				bool constructed = false;
 				try
 				{
-					value = (CPipelineAudioMeter.Levels*)Module1.@new((uint)sizeof(CPipelineAudioMeter.Levels));
+					value = (CPipelineAudioMeter.Levels*) Module1.@new( (uint) sizeof( CPipelineAudioMeter.Levels ) );
 					// Every slot starts at float.MinValue, so channels the meter never fills hold
 					// the lowest level.
 					for ( int x = 0; x < 16; x++ )
