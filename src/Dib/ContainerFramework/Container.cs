@@ -19,8 +19,8 @@ namespace Obratia.Dib.ContainerFramework
 		public unsafe int SetProperty(string name, string path)
 		{
 			sbyte* ptr = (sbyte*)Marshal.StringToHGlobalAnsi(path);
-			// Length adds one for the terminating null; a null path throws here.
-			int num = SetProperty(name, path.Length + 1, (global::System.IntPtr)ptr);
+			// Length counts the converted bytes and adds one for the terminating null.
+			int num = SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (global::System.IntPtr)ptr);
 			// Freed right after the call, so the pointer must not be kept.
 			Marshal.FreeHGlobal((global::System.IntPtr)ptr);
 			return num;

@@ -38,6 +38,10 @@ namespace Obratia.Dib.Media
 
 	public class DefaultAtom : Atom
 	{
+		internal unsafe DefaultAtom(CDefaultAtom* internalAtom) : base((CAtom*)internalAtom)
+		{
+		}
+
 		internal unsafe CDefaultAtom* Internal
 		{
 			get

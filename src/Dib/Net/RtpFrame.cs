@@ -49,6 +49,10 @@ namespace Obratia.Dib.Net
 
 	public class RtpApplicationFrame : RtpFrame
 	{
+		public unsafe RtpApplicationFrame(CRtpApplicationFrame* frame) : base((CRtpFrame*)frame)
+		{
+		}
+
 		internal unsafe CRtpApplicationFrame* Internal
 		{
 			get
@@ -62,6 +66,10 @@ namespace Obratia.Dib.Net
 
 	public class RtpAudioFrame : RtpFrame
 	{
+		public unsafe RtpAudioFrame(CRtpAudioFrame* frame) : base((CRtpFrame*)frame)
+		{
+		}
+
 		internal unsafe CRtpAudioFrame* Internal
 		{
 			get
@@ -73,6 +81,10 @@ namespace Obratia.Dib.Net
 
 	public class RtpVideoFrame : RtpFrame
 	{
+		public unsafe RtpVideoFrame(CRtpVideoFrame* frame) : base((CRtpFrame*)frame)
+		{
+		}
+
 		internal unsafe CRtpVideoFrame* Internal
 		{
 			get

@@ -9,13 +9,13 @@ namespace Obratia.Managed.ContainerFramework
 		protected unsafe CContainer* @internal;
 
 		/// <summary>
-		/// Marshals name into a temporary ANSI buffer and frees it as soon as the overload returns.
-		/// The callee must not keep the pointer.
+		/// Marshals path into a temporary ANSI buffer and frees it as soon as the overload returns.
+		/// The length counts the buffer's bytes and its terminator. The callee must not keep the pointer.
 		/// </summary>
 		public unsafe int SetProperty(string name, string path)
 		{
-			sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(name);
-			int result = this.SetProperty(name, path.Length + 1, (IntPtr)((void*)ptr));
+			sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(path);
+			int result = this.SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (IntPtr)((void*)ptr));
 			Marshal.FreeHGlobal((IntPtr)((void*)ptr));
 			return result;
 		}

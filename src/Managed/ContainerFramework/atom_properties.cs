@@ -13,10 +13,10 @@ private CContainerProperties* @internal;
 
 public void SetProperty(string name, string data)
 {
-	// The text is copied to unmanaged memory as ANSI. The length counts the terminating null, so
-	// "abc" is sent as 4. data must not be null, since data.Length would throw.
+	// The text is copied to unmanaged memory as ANSI. The length counts its bytes and the
+	// terminating null, so "abc" is sent as 4.
 	IntPtr strPtr = Marshal.StringToHGlobalAnsi(data);
-	SetProperty( name, data.Length + 1, strPtr);
+	SetProperty( name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)strPtr).Length + 1, strPtr);
 	Marshal.FreeHGlobal(strPtr);
 }
 

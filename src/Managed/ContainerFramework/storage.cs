@@ -97,10 +97,10 @@ protected ContainerSample(CContainerSample* @internal) {
 public Int32 SetProperty(string name, string path)
 {
     int ref_val;
-    // The path is copied as ANSI, and the length counts the terminator, so "a.mp4" is sent as 6. A
-    // null path throws at path.Length.
+    // The path is copied as ANSI, and the length counts its bytes and the terminator, so "a.mp4"
+    // is sent as 6.
     IntPtr strPtr = Marshal.StringToHGlobalAnsi(path);
-    ref_val = SetProperty(name, (int)(path.Length + 1) , strPtr);
+    ref_val = SetProperty(name, (int)(MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)strPtr).Length + 1) , strPtr);
 	Marshal.FreeHGlobal(strPtr);
 	return ref_val;
 }
@@ -187,7 +187,7 @@ public struct TimeCode
 	public Int32 GetCompositionOffset()
 	{
 		Int32 ref_val =
-			Module1.VideoSampleGetHeight(@internal);
+			Module1.VideoSampleGetCompositionOffset(@internal);
 		return ref_val;
 	}
 	public Byte* GetAtomData()
