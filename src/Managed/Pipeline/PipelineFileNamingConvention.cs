@@ -278,8 +278,9 @@ namespace Obratia.Managed.Pipeline
 				CPipelineClip* nativeClip = Module1.ClipEventGetClip(this.Object);
 				PipelineClip result = null;
 				// The wrapper is built before that reference is released below, so the clip is
-				// handed over before this getter's hold ends. A null clip still yields a wrapper.
-				result = new PipelineClip(nativeClip);
+				// handed over before this getter's hold ends. A null clip yields null.
+				if (nativeClip != null)
+					result = new PipelineClip(nativeClip);
 				if (nativeClip != null)
 				{
 					Module1.ObjectDestroy((CObject*)nativeClip);

@@ -154,14 +154,10 @@ namespace Obratia.Managed.Pipeline
             [XmlEnum("s48")]
             S384 = 0x73343820,
 
-            /// <summary>
-            /// The tag and the value here do not follow the pattern of the other members, so check
-            /// both before relying on either one.
-            /// </summary>
-            [XmlEnum("c45")]
+            [XmlEnum("a53")]
             A427 = 0x61353320,
 
-            [XmlEnum("a53")]
+            [XmlEnum("c45")]
             C360 = 0x63343520,
 
             [XmlEnum("s40")]
