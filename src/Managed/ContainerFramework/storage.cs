@@ -258,7 +258,7 @@ finally {
 	public Int32 GetPackets()
 	{
 		Int32 ref_val =
-			Module1.AudioSampleGetSampleRate(@internal);
+			Module1.AudioSampleGetPackets(@internal);
 		return ref_val;
 	}
 	public Int32 GetFrames()
