@@ -590,9 +590,9 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Writes a frame into the clip of every active trigger: a video frame opens a waiting clip,
-	/// adds a frame (with progress for a clip that has a duration) and closes it at its duration;
-	/// audio and atoms join the clip's last frame.
+	/// Writes a frame into the clip of every active trigger: a video frame opens a waiting clip and
+	/// adds a frame (with progress for a clip that has a duration); audio and atoms join the clip's
+	/// last frame. A clip at its duration closes on the next video frame, its last frame whole.
 	/// </summary>
 	private static void TriggersWrite(CPipelineTriggerEngine* e, CRtpFrame* frame, DeviceFrameKind kind)
 	{
@@ -617,6 +617,8 @@ internal unsafe partial class Module1
 					if (clip->State == 2)
 						ClipJoin(clip, frame, kind);
 				}
+				else if (t->Duration > 0 && clip->Frames >= t->Duration)
+					TriggerComplete(t);
 				else
 				{
 					if (clip->State == 0)
@@ -635,8 +637,6 @@ internal unsafe partial class Module1
 						HoldSlot(&progress->Base.Clip, (CObject*)clip);
 						progress->Progress = (double)clip->Frames / t->Duration;
 						RaiseEvent((CPipelineEngine*)e, (CEvent*)progress);
-						if (clip->Frames >= t->Duration)
-							TriggerComplete(t);
 					}
 				}
 			}

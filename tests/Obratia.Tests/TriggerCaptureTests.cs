@@ -81,6 +81,9 @@ namespace Obratia.Tests
 					Assert.Equal(1, clip.ReaderDuration);
 					Assert.Equal(256, Module1.PipelineFrameGetLength((CRtpFrame*)video.Object));
 					Assert.Equal(Result.OK, clip.EndReading(second));
+					second.FromFrames(start.TotalFrames + 2);
+					Assert.Equal(Result.OK, clip.ReadMedia(second, video, audio, atoms));
+					Assert.Equal(((CRtpFrame*)video.Object)->TimeCode, ((CRtpFrame*)atoms.Object)->TimeCode);
 					second.FromFrames(start.TotalFrames + 3);
 					Assert.Equal(Result.ARGUMENT_OUT_OF_RANGE, clip.ReadMedia(second, video, audio, atoms));
 					second.FromFrames(start.TotalFrames - 1);
@@ -180,6 +183,7 @@ namespace Obratia.Tests
 				second.Start(null, 0, metadata);
 				PipelineClip one = first.Clip, again = first.Clip, other = second.Clip;
 				Assert.True(one.Equals(again));
+				Assert.Contains(again, new System.Collections.Generic.HashSet<PipelineClip> { one });
 				Assert.False(one.Equals(other));
 				Assert.False(one.Equals(null));
 				Assert.NotEqual(one.Identifier.ToGuid(), other.Identifier.ToGuid());

@@ -114,6 +114,15 @@ namespace Obratia.Managed.Pipeline
 			return Identifier == g;
 		}
 
+		/// <summary>
+		/// Equal clips hash alike: the hash is their Identifier's.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			using ( Guid g = Identifier )
+				return g.ToGuid().GetHashCode();
+		}
+
 		#endregion
 
 		private void DisposeManaged() { }
