@@ -2,8 +2,8 @@ using Obratia.Dib;
 
 /// <summary>
 /// What the native helpers that nothing calls name (the copy and destruct helpers of Module1.cs,
-/// the container, MKV and MP4 members of Module1.2.cs, module1.3.cs's embedded header): the
-/// plainest declarations, as no container, MKV or MP4 record is ever made.
+/// the container, MKV and MP4 members of Module1.RecordMembers.cs, Module1.Callbacks.cs's embedded
+/// header): the plainest declarations, as no container, MKV or MP4 record is ever made.
 /// </summary>
 internal unsafe partial class Module1
 {

@@ -451,7 +451,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Each trigger forgets the engine before Module1.2.cs's ClearTriggers lets go of them all.
+	/// Each trigger forgets the engine before Module1.RecordMembers.cs's ClearTriggers lets go of them all.
 	/// </summary>
 	internal static int TriggerEngineClearTriggers(CPipelineTriggerEngine* e)
 	{

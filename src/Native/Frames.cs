@@ -87,7 +87,7 @@ namespace Obratia.Dib
 
 	/// <summary>
 	/// A webcam client: host, managed frame callback, the open flag at +28 and the video format at
-	/// +376, as module1.3.cs reads them.
+	/// +376, as Module1.Callbacks.cs reads them.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 380)]
 	public unsafe struct CWebCamClient

@@ -132,7 +132,7 @@ namespace Obratia.Dib
 	}
 
 	/// <summary>
-	/// The tape's name at +20, Accepted at +24 and Rejected at +25, as Module1.2.cs reads them.
+	/// The tape's name at +20, Accepted at +24 and Rejected at +25, as Module1.RecordMembers.cs reads them.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 28)]
 	public struct CPipelineLogDeviceTapeEvent { [FieldOffset(0)] public CEvent Base; }

@@ -33,7 +33,7 @@ namespace Obratia.Dib
 	}
 
 	/// <summary>
-	/// The format at +28 and the frame rate at +40, as Module1.2.cs sets them.
+	/// The format at +28 and the frame rate at +40, as Module1.RecordMembers.cs sets them.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 48)]
 	public struct CPipelineQuickTimePresentation
@@ -201,13 +201,13 @@ namespace Obratia.Dib
 	}
 
 	/// <summary>
-	/// The postroll at +108 and automatic eject at +116, as Module1.2.cs reads them.
+	/// The postroll at +108 and automatic eject at +116, as Module1.RecordMembers.cs reads them.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 120)]
 	public struct CPipelineLogDevice { [FieldOffset(0)] public CPipelineDevice Base; }
 
 	/// <summary>
-	/// Edit mode at +1144, edit flags at +1148 and preview at +1152, as Module1.2.cs reads them.
+	/// Edit mode at +1144, edit flags at +1148 and preview at +1152, as Module1.RecordMembers.cs reads them.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit, Size = 1156)]
 	public struct CPipelinePrintDevice { [FieldOffset(0)] public CPipelineDevice Base; }
