@@ -20,10 +20,10 @@ namespace Obratia.Dib.ContainerFramework
 		{
 			sbyte* ptr = (sbyte*)Marshal.StringToHGlobalAnsi(path);
 			// Length counts the converted bytes and adds one for the terminating null.
-			int num = SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (global::System.IntPtr)ptr);
+			int result = SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (global::System.IntPtr)ptr);
 			// Freed right after the call, so the pointer must not be kept.
 			Marshal.FreeHGlobal((global::System.IntPtr)ptr);
-			return num;
+			return result;
 		}
 
 		public void Dispose()

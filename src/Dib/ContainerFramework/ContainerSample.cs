@@ -9,22 +9,22 @@ namespace Obratia.Dib.ContainerFramework
 
 		public unsafe int GetLength()
 		{
-			return Module1.ady(@internal);
+			return Module1.ContainerSampleGetSize(@internal);
 		}
 
 		public unsafe byte* GetData()
 		{
-			return Module1.aea(@internal);
+			return Module1.ContainerSampleGetBuffer(@internal);
 		}
 
 		public unsafe void SetData(byte* data)
 		{
-			Module1.aeb(@internal, data);
+			Module1.ContainerSampleSetBufferPointer(@internal, data);
 		}
 
 		public unsafe void* GetDataReference()
 		{
-			return (void*)Module1.aec(@internal);
+			return (void*)Module1.ContainerSampleGetDataReference(@internal);
 		}
 
 		public void Dispose()

@@ -150,34 +150,34 @@ namespace Obratia.Dib.PipelineEngineFramework
 		#endregion
 
 		#region internal events
-		protected virtual void raise_StateChanged(State value0)
+		protected virtual void raise_StateChanged(State state)
 		{
 			// Copies the delegate first so a concurrent unsubscribe cannot null it between the
 			// check and the call.
 			StateChangedHandler handler = StateChanged;
-			if (null != handler) handler.Invoke(value0);
+			if (null != handler) handler.Invoke(state);
 		}
 
-		protected virtual void raise_SessionEvent(Event value0)
+		protected virtual void raise_SessionEvent(Event engineEvent)
 		{
 			SessionEventHandler handler = SessionEvent;
-			if (null != handler) handler.Invoke(value0);
+			if (null != handler) handler.Invoke(engineEvent);
 		}
 
-		protected virtual void raise_SessionError(Result value0)
+		protected virtual void raise_SessionError(Result error)
 		{
 			SessionErrorHandler handler = SessionError;
-			if (null != handler) handler.Invoke(value0);
+			if (null != handler) handler.Invoke(error);
 		}
 
 		/// <summary>
 		/// When no handler is attached, the frame counts as accepted and OK is returned.
 		/// </summary>
-		protected virtual Result raise_FrameReceived(global::Obratia.Dib.Net.RtpFrame value0)
+		protected virtual Result raise_FrameReceived(global::Obratia.Dib.Net.RtpFrame frame)
 		{
 			FrameReceivedHandler handler = FrameReceived;
 			// With several handlers attached, only the last one's Result is returned.
-			if (null != handler) return handler.Invoke(value0);
+			if (null != handler) return handler.Invoke(frame);
 			else return Result.OK;
 		}
 		#endregion
@@ -189,11 +189,11 @@ namespace Obratia.Dib.PipelineEngineFramework
 				// The flag is a single byte at offset 0x1060 in the native engine object, read
 				// directly rather than through a native call; any value other than zero reads as
 				// true.
-				return *(byte *)((byte *)((byte *) Internal + 0x1060)) != 0;
+				return *((byte *) Internal + 0x1060) != 0;
 			}
 			set
 			{
-				*(byte *)((byte *)((byte *) Internal + 0x1060)) = (byte) (value ? 1 : 0);
+				*((byte *) Internal + 0x1060) = (byte) (value ? 1 : 0);
 			}
 		}
 
@@ -271,7 +271,7 @@ namespace Obratia.Dib.PipelineEngineFramework
 	}
 	#endregion PipelineTriggerEngine
 
-	#region PipelineTrigger
+	#region PipelineManualTrigger
 
 	public class PipelineManualTrigger : PipelineTrigger
 	{
@@ -297,7 +297,7 @@ namespace Obratia.Dib.PipelineEngineFramework
 			return (Result) NativeMethods.PipelineManualTriggerStop(Internal);
 		}
 	}
-	#endregion PipelineTrigger
+	#endregion PipelineManualTrigger
 
 	#region PipelineLogEngine
 
@@ -578,9 +578,9 @@ namespace Obratia.Dib.PipelineEngineFramework
 				// The native call takes an ANSI char pointer, so characters outside the current
 				// code page are lost in conversion; the buffer is freed right after the call
 				// returns.
-				sbyte *intPtr = (sbyte *) Marshal.StringToHGlobalAnsi(value);
-				NativeMethods.PipelineFrameSourceHost(Internal, intPtr);
-				Marshal.FreeHGlobal((IntPtr) intPtr);
+				sbyte *host8 = (sbyte *) Marshal.StringToHGlobalAnsi(value);
+				NativeMethods.PipelineFrameSourceHost(Internal, host8);
+				Marshal.FreeHGlobal((IntPtr) host8);
 			}
 		}
 
@@ -867,9 +867,9 @@ namespace Obratia.Dib.PipelineEngineFramework
 			{
 				// Same ANSI marshalling as Host: the native setter must copy the text, because the
 				// buffer is freed once it returns.
-				sbyte *intPtr = (sbyte *) Marshal.StringToHGlobalAnsi(value);
-				NativeMethods.PipelineNetworkAttachedStorageSetTemporaryPath(Internal, intPtr);
-				Marshal.FreeHGlobal((IntPtr) intPtr);
+				sbyte *path8 = (sbyte *) Marshal.StringToHGlobalAnsi(value);
+				NativeMethods.PipelineNetworkAttachedStorageSetTemporaryPath(Internal, path8);
+				Marshal.FreeHGlobal((IntPtr) path8);
 			}
 		}
 
@@ -943,9 +943,9 @@ namespace Obratia.Dib.PipelineEngineFramework
 			{
 				// The path is converted to ANSI and freed after the call, so the native container
 				// must not keep the pointer.
-				sbyte *intPtr = (sbyte *) Marshal.StringToHGlobalAnsi(value);
-				NativeMethods.PipelineContainerSetPath(Internal, intPtr);
-				Marshal.FreeHGlobal((IntPtr) intPtr);
+				sbyte *path8 = (sbyte *) Marshal.StringToHGlobalAnsi(value);
+				NativeMethods.PipelineContainerSetPath(Internal, path8);
+				Marshal.FreeHGlobal((IntPtr) path8);
 			}
 		}
 	}

@@ -120,7 +120,7 @@ namespace Obratia.Dib.PipelineFramework
             // constructor, so PipelineCreate must not keep the pointer.
             sbyte *host8 = (sbyte *) Marshal.StringToHGlobalAnsi(host);
             frameDelegate = new PipelineFrameDelegate(PipelineFrameFunction);
-            IntPtr frameProc = Marshal.GetFunctionPointerForDelegate((Delegate) frameDelegate);
+            IntPtr frameProc = Marshal.GetFunctionPointerForDelegate(frameDelegate);
             // The function pointer comes from frameDelegate, which must outlive the native
             // pipeline.
             this.pipeline = (_Pipeline *) PipelineModuleLibrary.PipelineCreate(host8, (_PipelineTimeBase) timeBase, (void *) frameProc);

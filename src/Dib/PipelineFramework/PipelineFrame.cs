@@ -13,9 +13,9 @@ namespace Obratia.Dib.PipelineFramework
 	{
 		private unsafe CRtpFrame* pipelineFrame;
 
-		unsafe internal PipelineFrame(CRtpFrame* PipelineFrame) 
+		unsafe internal PipelineFrame(CRtpFrame* pipelineFrame) 
 		{	
-			this.pipelineFrame = PipelineFrame;	
+			this.pipelineFrame = pipelineFrame;	
 		}
 
 		public unsafe IntPtr Buffer
@@ -23,7 +23,7 @@ namespace Obratia.Dib.PipelineFramework
 			get
 			{
 				// A released frame yields a zero pointer instead of a stale buffer.
-				if (null == pipelineFrame) return (IntPtr) 0;
+				if (null == pipelineFrame) return IntPtr.Zero;
 				
 				return (IntPtr) NativeMethods.PipelineFrameGetBuffer(pipelineFrame);
 			}

@@ -30,7 +30,7 @@ namespace Obratia.Dib.WebCamFramework
             sbyte *host8 = (sbyte *) Marshal.StringToHGlobalAnsi(host);
             sbyte *presentation8 = (sbyte *) Marshal.StringToHGlobalAnsi(presentation);
             frameDelegate = new WebCamFrameDelegate(WebCamFrameFunction);
-            IntPtr frameProc = Marshal.GetFunctionPointerForDelegate((Delegate) frameDelegate);
+            IntPtr frameProc = Marshal.GetFunctionPointerForDelegate(frameDelegate);
             this.webCam = (_WebCam *) WebCamModuleLibrary.WebCamCreate(host8, presentation8, (void *) frameProc);
             this.context = context;
             Marshal.FreeHGlobal((IntPtr) host8);

@@ -14,9 +14,9 @@ namespace Obratia.Managed.ContainerFramework
 		/// </summary>
 		public unsafe int SetProperty(string name, string path)
 		{
-			sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(path);
-			int result = this.SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (IntPtr)((void*)ptr));
-			Marshal.FreeHGlobal((IntPtr)((void*)ptr));
+			sbyte* ptr = (sbyte*)Marshal.StringToHGlobalAnsi(path);
+			int result = this.SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)ptr).Length + 1, (IntPtr)ptr);
+			Marshal.FreeHGlobal((IntPtr)ptr);
 			return result;
 		}
 

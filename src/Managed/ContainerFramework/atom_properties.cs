@@ -27,7 +27,7 @@ public void SetProperty(string name, string data)
         {
             if (disposing)
             {
-                bxc();
+                ReleaseProperties();
             }
         }
 
@@ -47,7 +47,7 @@ internal CContainerVideoProperties* @internal;
             {
                 // The derived release runs first, and base still runs through finally if it
                 // throws.
-                try { bxd(); } finally { base.Dispose(true); }
+                try { ReleaseVideoProperties(); } finally { base.Dispose(true); }
             }
             else
             {
@@ -73,7 +73,7 @@ internal CContainerVideoWriterProperties* @internal;
         {
             if (disposing)
             {
-                try { bxe(); } finally { base.Dispose(true); }
+                try { ReleaseVideoWriterProperties(); } finally { base.Dispose(true); }
             }
             else
             {
@@ -90,7 +90,7 @@ internal CContainerAudioProperties* @internal;
         {
             if (disposing)
             {
-                try { bxf(); } finally { base.Dispose(true); }
+                try { ReleaseAudioProperties(); } finally { base.Dispose(true); }
             }
             else
             {
@@ -107,7 +107,7 @@ internal CContainerAudioWriterProperties* @internal;
         {
             if (disposing)
             {
-                try { bxg(); } finally { base.Dispose(true); }
+                try { ReleaseAudioWriterProperties(); } finally { base.Dispose(true); }
             }
             else
             {

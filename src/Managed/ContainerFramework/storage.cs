@@ -20,8 +20,7 @@ public static void ReleaseDataReference(void* reference)
 	// afterwards.
 	if (reference == null)
 		return;
-	CObject* obj = (CObject*)reference;
-	Module1.ObjectDestroy(obj);
+	Module1.ObjectDestroy((CObject*)reference);
 }
 #endregion
 
@@ -69,17 +68,13 @@ protected ContainerSample(CContainerSample* @internal) {
 #region Public Methods
 	public Int32 GetLength()
 	{
-		Int32 ref_val =
-			Module1.ContainerSampleGetSize(@internal);
-		return ref_val;
+		return Module1.ContainerSampleGetSize(@internal);
 	}
 	public Byte* GetData()
 	{
-		Byte* pVal;
 		// The pointer refers to native sample memory and is valid only while this sample holds its
 		// reference.
-		pVal = Module1.ContainerSampleGetBuffer(@internal);
-		return pVal;
+		return Module1.ContainerSampleGetBuffer(@internal);
 	}
 	public void SetData(Byte* data)
 	{
@@ -87,22 +82,19 @@ protected ContainerSample(CContainerSample* @internal) {
 	}
 	public void* GetDataReference()
 	{
-		void* pVal;
-		pVal = (void*)Module1.ContainerSampleGetDataReference(@internal);
-		return pVal;
+		return (void*)Module1.ContainerSampleGetDataReference(@internal);
 	}
 
 //--------------------------------------------------------------------
 // set property with file to create data object for the atom
 public Int32 SetProperty(string name, string path)
 {
-    int ref_val;
     // The path is copied as ANSI, and the length counts its bytes and the terminator, so "a.mp4"
     // is sent as 6.
     IntPtr strPtr = Marshal.StringToHGlobalAnsi(path);
-    ref_val = SetProperty(name, (int)(MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)strPtr).Length + 1) , strPtr);
+    int result = SetProperty(name, MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)strPtr).Length + 1, strPtr);
 	Marshal.FreeHGlobal(strPtr);
-	return ref_val;
+	return result;
 }
 #endregion
 }
@@ -180,27 +172,19 @@ public struct TimeCode
 #region Public Methods
 	public PictureType GetPictureType()
 	{
-		PictureType ref_val = (PictureType)
-			Module1.VideoSampleGetPictureType(@internal);
-		return ref_val;
+		return (PictureType) Module1.VideoSampleGetPictureType(@internal);
 	}
 	public Int32 GetCompositionOffset()
 	{
-		Int32 ref_val =
-			Module1.VideoSampleGetCompositionOffset(@internal);
-		return ref_val;
+		return Module1.VideoSampleGetCompositionOffset(@internal);
 	}
 	public Byte* GetAtomData()
 	{
-		Byte* pVal;
-		pVal = Module1.VideoSampleGetData(@internal);
-		return pVal;
+		return Module1.VideoSampleGetData(@internal);
 	}
 	public Int32 GetAtomLength()
 	{
-		Int32 ref_val =
-			Module1.VideoSampleGetDataSize(@internal);
-		return ref_val;
+		return Module1.VideoSampleGetDataSize(@internal);
 	}
 	public void SetAtomData(Byte* data, Int32 length)
 	{
@@ -257,15 +241,11 @@ finally {
 #region Public Methods
 	public Int32 GetPackets()
 	{
-		Int32 ref_val =
-			Module1.AudioSampleGetPackets(@internal);
-		return ref_val;
+		return Module1.AudioSampleGetPackets(@internal);
 	}
 	public Int32 GetFrames()
 	{
-		Int32 ref_val =
-			Module1.AudioSampleGetSampleCount(@internal);
-		return ref_val;
+		return Module1.AudioSampleGetSampleCount(@internal);
 	}
 #endregion
 }
