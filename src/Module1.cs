@@ -49,23 +49,19 @@ internal partial class Module1 {
   }
 
   unsafe internal static int KeepAliveCallback(void* cookie) {
-    GC.KeepAlive(0x7fffffff);
+    GC.KeepAlive(int.MaxValue);
     return 0;
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool ShouldRunStartupCleanup() {
-    bool _t0;
+  internal static bool IsStartupNeeded() {
     // There are two independent triggers: an app domain that can start and has not yet, or native
     // start-up that can run, has not run and is still in the uninitialized state.
     if (CanInitializeAppDomain() && !AppDomainInitialized) {
-      _t0 = true;
-    }
-    else {
-      _t0 = CanInitializeNative() && !NativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
+      return true;
     }
 
-    return _t0;
+    return CanInitializeNative() && !NativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
@@ -74,33 +70,33 @@ internal partial class Module1 {
   }
 
   internal static void ClearAppExitFlag() {
-    // With RetryCount at 0, OnAppDomainUnload skips all of its work.
-    RetryCount = 0;
+    // With AppExitFlag at 0, OnAppDomainUnload skips all of its work.
+    AppExitFlag = 0;
   }
 
   internal static void ClearExitCallbackGuard() {
-    // Setting PendingCount back to 0 re-arms the one-shot guard in OnAppDomainUnload.
-    PendingCount = 0;
+    // Setting ExitCallbackGuard back to 0 re-arms the one-shot guard in OnAppDomainUnload.
+    ExitCallbackGuard = 0;
   }
 
   internal static void ClearUnloadFlag() {
-    IsInitialized = false;
+    UnloadFlag = false;
   }
 
   internal static void ResetAppDomainProgress() {
-    NextProgressState = CrtImplementationDetails.Progress.State.NotStarted;
+    AppDomainProgressState = CrtImplementationDetails.Progress.State.NotStarted;
   }
 
   internal static void ResetModuleProgress() {
-    PreviousProgressState = CrtImplementationDetails.Progress.State.NotStarted;
+    ModuleProgressState = CrtImplementationDetails.Progress.State.NotStarted;
   }
 
   internal static void ResetThreadProgress() {
-    FinalProgressState = CrtImplementationDetails.Progress.State.NotStarted;
+    ThreadProgressState = CrtImplementationDetails.Progress.State.NotStarted;
   }
 
   internal static void ResetInitProgress() {
-    CurrentProgressState = CrtImplementationDetails.Progress.State.NotStarted;
+    InitProgressState = CrtImplementationDetails.Progress.State.NotStarted;
   }
 
   unsafe internal static void FailOnDefaultAppDomainInit(CrtImplementationDetails.LanguageSupport* languageSupport) {
@@ -122,7 +118,7 @@ internal partial class Module1 {
 
   unsafe internal static int OnProcessExit(void* cookie) {
     // The exit callback runs before any flag is cleared. The start-up state is reset to
-    // __uninitialized only after _cexit, which lets ShouldRunStartupCleanup report native start-up
+    // __uninitialized only after _cexit, which lets IsStartupNeeded report native start-up
     // as needed again.
     _exit_callback();
     AppDomainInitialized = false;
@@ -139,9 +135,9 @@ internal partial class Module1 {
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [PrePrepareMethod]
   internal static void OnAppDomainUnload(object source, EventArgs arguments) {
-    // Runs only while RetryCount is nonzero. The exchange lets only the first caller through until
-    // PendingCount is reset to 0, so repeated unload events run the exit callback once.
-    if (RetryCount != 0 && Interlocked.Exchange(ref PendingCount, 1) == 0) {
+    // Runs only while AppExitFlag is nonzero. The exchange lets only the first caller through until
+    // ExitCallbackGuard is reset to 0, so repeated unload events run the exit callback once.
+    if (AppExitFlag != 0 && Interlocked.Exchange(ref ExitCallbackGuard, 1) == 0) {
       // The decrement is taken before the callback, so only the call that brings the count to zero
       // finalizes the native module.
       bool lastReference = Interlocked.Decrement(ref UnloadReferenceCount) == 0;
@@ -210,7 +206,7 @@ internal partial class Module1 {
         ReleaseUnloadReference(languageSupport, null);
       }
 
-      ReportFailure(GetGcHandleTarget((GcHandleSlot*) languageSupport), (Exception) null);
+      ReportFailure(GetGcHandleTarget((GcHandleSlot*) languageSupport), null);
     }
   }
 
@@ -256,11 +252,11 @@ internal partial class Module1 {
   }
 
   [DebuggerStepThrough]
-  unsafe internal static ValueType GetStoredValue() {
+  unsafe internal static ValueType GetStorageLockHandle() {
     // Returns null when no value has been stored. Otherwise it returns a boxed GCHandle rebuilt
     // from the stored pointer.
-    if (FiberId != null) {
-      return GCHandle.FromIntPtr(new IntPtr(FiberId));
+    if (StorageLockHandle != null) {
+      return GCHandle.FromIntPtr(new IntPtr(StorageLockHandle));
     }
 
     return null;
@@ -268,7 +264,7 @@ internal partial class Module1 {
 
   [DebuggerStepThrough]
   unsafe internal static void SetStoredValue(object value) {
-    FiberId = null;
+    StorageLockHandle = null;
     StoreValue(value);
   }
 
@@ -284,21 +280,20 @@ internal partial class Module1 {
     // point. Every call then adds one, so the count equals the number of acquires still
     // outstanding.
     if (!IsStorageAllocated()) {
-      object lockObject = new object();
-      FiberId = null;
-      StoreValue(lockObject);
-      InitFlags = 0;
+      StorageLockHandle = null;
+      StoreValue(new object());
+      StorageReferenceCount = 0;
     }
 
-    InitFlags = InitFlags + 1;
+    StorageReferenceCount = StorageReferenceCount + 1;
   }
 
   [DebuggerStepThrough]
   internal static void ReleaseStorage() {
     // Each AcquireStorage must be matched by exactly one release. Storage is freed when the count
     // reaches 0.
-    InitFlags = InitFlags - 1;
-    if (InitFlags == 0) {
+    StorageReferenceCount = StorageReferenceCount - 1;
+    if (StorageReferenceCount == 0) {
       FreeStorage();
     }
   }
@@ -350,8 +345,8 @@ internal partial class Module1 {
   [DebuggerStepThrough]
   internal static void ReleaseStorageFallback() {
     // Same steps as ReleaseStorage.
-    InitFlags = InitFlags - 1;
-    if (InitFlags == 0) {
+    StorageReferenceCount = StorageReferenceCount - 1;
+    if (StorageReferenceCount == 0) {
       FreeStorage();
     }
   }
@@ -396,7 +391,7 @@ internal partial class Module1 {
     ModuleHandle module = GetThisModuleHandle();
     // The incoming value is never called. It is a metadata token that is resolved against this
     // module to get the real entry point.
-    RuntimeMethodHandle method = module.ResolveMethodHandle((int) (void*) methodToken);
+    RuntimeMethodHandle method = module.ResolveMethodHandle((int) methodToken);
     IntPtr pointer = method.GetFunctionPointer();
     return (delegate*<void*>) pointer.ToPointer();
   }
@@ -491,7 +486,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructObject(Obratia.Dib.CObject* target, uint flags) {
     ObjectRelease(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -512,7 +507,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructCString(Obratia.Dib.CString* target, uint flags) {
     StringDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -525,7 +520,7 @@ internal partial class Module1 {
   [return: MarshalAs(UnmanagedType.U1)]
   unsafe internal static bool IsSameByteArray(Obratia.Dib.ByteArrayHolder* holder, Obratia.Dib.CByteArray* byteArray) {
     // Compares the pointer stored at offset 4 of the holder with the given array.
-    return (Obratia.Dib.CByteArray*) (uint) *(int*) ((byte*) holder + 4) == byteArray;
+    return (Obratia.Dib.CByteArray*) *(int*) ((byte*) holder + 4) == byteArray;
   }
 
   unsafe internal static Obratia.Dib.CByteArray* GetByteArrayPointer(Obratia.Dib.ByteArrayHolder* holder) {
@@ -539,7 +534,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 32;
     CleanupContainerProperties((Obratia.Dib.CContainerProperties*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -559,7 +554,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 32;
     CleanupContainerVideoProperties((Obratia.Dib.CContainerVideoProperties*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -576,7 +571,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 80;
     CleanupContainerVideoWriterProperties((Obratia.Dib.CContainerVideoWriterProperties*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -596,7 +591,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 32;
     CleanupContainerAudioProperties((Obratia.Dib.CContainerAudioProperties*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -626,7 +621,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 80;
     CleanupContainerAudioWriterProperties((Obratia.Dib.CContainerAudioWriterProperties*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -645,7 +640,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerDataReference(Obratia.Dib.CContainerDataReference* target, uint flags) {
     DataReferenceRelease(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -665,7 +660,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructElementaryDataReference(Obratia.Dib.CElementaryContainerDataReference* target, uint flags) {
     CleanupElementaryDataReference(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -674,7 +669,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerSampleRecord(Obratia.Dib.CContainerSample* target, uint flags) {
     ContainerSampleDisposeNative(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -683,7 +678,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerVideoSample(Obratia.Dib.CContainerVideoSample* target, uint flags) {
     VideoSampleDisposeNative(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -692,7 +687,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerAudioSample(Obratia.Dib.CContainerAudioSample* target, uint flags) {
     AudioSampleDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -709,7 +704,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 8;
     CleanupContainerContext((Obratia.Dib.CContainerContext*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -732,7 +727,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 16;
     CleanupContainerFileStreamContext((Obratia.Dib.CContainerFileStreamContext*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -753,7 +748,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 16;
     CleanupContainer((Obratia.Dib.CContainer*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -773,7 +768,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 16;
     CleanupContainerReader((Obratia.Dib.CContainerReader*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -796,7 +791,7 @@ internal partial class Module1 {
     byte* start = (byte*) target - 20;
     CleanupContainerWriter((Obratia.Dib.CContainerWriter*) start);
     if ((flags & 1u) != 0u) {
-      delete((void*) start);
+      delete(start);
     }
 
     return start;
@@ -819,7 +814,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerSettings(Obratia.Dib.ContainerProperties* target, uint flags) {
     ContainerPropertiesDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -834,7 +829,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerVideoSettings(Obratia.Dib.ContainerVideoProperties* target, uint flags) {
     ContainerVideoPropertiesDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -849,7 +844,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerVideoWriterSettings(Obratia.Dib.ContainerVideoWriterProperties* target, uint flags) {
     VideoWriterPropertiesDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -864,7 +859,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerAudioSettings(Obratia.Dib.ContainerAudioProperties* target, uint flags) {
     ContainerAudioPropertiesDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -879,7 +874,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerAudioWriterSettings(Obratia.Dib.ContainerAudioWriterProperties* target, uint flags) {
     AudioWriterPropertiesDisposeUnmanaged(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;
@@ -893,7 +888,7 @@ internal partial class Module1 {
   unsafe internal static void* DestructContainerSample(Obratia.Dib.ContainerSample* target, uint flags) {
     ContainerSampleDispose(target);
     if ((flags & 1u) != 0u) {
-      delete((void*) target);
+      delete(target);
     }
 
     return target;

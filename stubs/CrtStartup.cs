@@ -31,22 +31,22 @@ internal unsafe partial class Module1
 	internal static bool NativeInitialized;
 	internal static bool NativeExitPending;
 	internal static bool StartupComplete;
-	internal static bool IsInitialized;
-	internal static int RetryCount;
-	internal static int PendingCount;
+	internal static bool UnloadFlag;
+	internal static int AppExitFlag;
+	internal static int ExitCallbackGuard;
 	internal static int UnloadReferenceCount;
-	internal static int InitFlags;
-	internal static void* FiberId;
+	internal static int StorageReferenceCount;
+	internal static void* StorageLockHandle;
 	internal static delegate*<void>* ExitListBegin;
 	internal static delegate*<void>* ExitListEnd;
 	internal static uint ExitListSize;
 	internal static delegate*<void>* __onexitbegin_app_domain;
 	internal static delegate*<void>* __onexitend_app_domain;
 	internal static uint __exit_list_size_app_domain;
-	internal static CrtImplementationDetails.Progress.State NextProgressState;
-	internal static CrtImplementationDetails.Progress.State PreviousProgressState;
-	internal static CrtImplementationDetails.Progress.State FinalProgressState;
-	internal static CrtImplementationDetails.Progress.State CurrentProgressState;
+	internal static CrtImplementationDetails.Progress.State AppDomainProgressState;
+	internal static CrtImplementationDetails.Progress.State ModuleProgressState;
+	internal static CrtImplementationDetails.Progress.State ThreadProgressState;
+	internal static CrtImplementationDetails.Progress.State InitProgressState;
 	private static object storageLock;
 
 	internal static bool CanInitializeAppDomain() { return false; }
