@@ -30,15 +30,15 @@ internal unsafe partial class Module1 {
         {
             result = (int)handler.Invoke(null);
         }
-        else if (ObjectGetId((CObject*)frame) == 1885434982u)
+        else if (ObjectGetId((CObject*)frame) == (uint)ClassId.CPipelineAtomFrame)
         {
             result = (int)handler.Invoke(new Obratia.Managed.Pipeline.PipelineAtomFrame((CPipelineAtomFrame*)frame));
         }
-        else if (ObjectGetId((CObject*)frame) == 1886613350u)
+        else if (ObjectGetId((CObject*)frame) == (uint)ClassId.CPipelineSonyFrame)
         {
             result = (int)handler.Invoke(new Obratia.Managed.Pipeline.PipelineSonyFrame((CPipelineSonyFrame*)frame));
         }
-        else if (ObjectGetId((CObject*)frame) == 1886413158u)
+        else if (ObjectGetId((CObject*)frame) == (uint)ClassId.CPipelinePcmAudioFrame)
         {
             result = (int)handler.Invoke(new Obratia.Managed.Pipeline.PipelinePcmAudioFrame((CPipelinePcmAudioFrame*)frame));
         }
@@ -50,45 +50,42 @@ internal unsafe partial class Module1 {
         return result;
     }
 
-    internal static int ReadHeaderValue(ek* header)
+    internal static int ReadHeaderValue(EmbeddedHeader* header)
     {
         // Reads the 4-byte int at byte offset 4 of the header, so this offset must match the
         // native layout.
-        int result = *(int*)((byte*)header + 4);
-        return result;
+        return *(int*)((byte*)header + 4);
     }
 
-    internal static void ReleaseEmbedded(ek* header)
+    internal static void ReleaseEmbedded(EmbeddedHeader* header)
     {
         // Both calls act on the object embedded at byte offset 16, and they run in this order.
-        ber((ek*)((byte*)header + 16));
+        EmbeddedHeaderDispose((EmbeddedHeader*)((byte*)header + 16));
         ObjectRelease((CObject*)((byte*)header + 16));
     }
 
-    internal static int HandlePipelineFrameType0(void* context, CRtpFrame* frame)
+    internal static int HandlePipelineVideoFrame(void* context, CRtpFrame* frame)
     {
         Obratia.Managed.PipelineFramework.PipelineFrameDelegate handler =
             (Obratia.Managed.PipelineFramework.PipelineFrameDelegate)Marshal.GetDelegateForFunctionPointer(
                 new IntPtr(context), typeof(Obratia.Managed.PipelineFramework.PipelineFrameDelegate));
         // The frame goes to the handler as a raw pointer, and only the frame type differs from the
-        // EndOfFile variant.
-        int result = (int)handler.Invoke(Obratia.Managed.PipelineFramework.PipelineFrameType.Data, frame);
-        return result;
+        // audio variant.
+        return (int)handler.Invoke(Obratia.Managed.PipelineFramework.PipelineFrameType.PipelineFrameVideo, frame);
     }
 
-    internal static int HandlePipelineFrameType1(void* context, CRtpFrame* frame)
+    internal static int HandlePipelineAudioFrame(void* context, CRtpFrame* frame)
     {
         Obratia.Managed.PipelineFramework.PipelineFrameDelegate handler =
             (Obratia.Managed.PipelineFramework.PipelineFrameDelegate)Marshal.GetDelegateForFunctionPointer(
                 new IntPtr(context), typeof(Obratia.Managed.PipelineFramework.PipelineFrameDelegate));
-        int result = (int)handler.Invoke(Obratia.Managed.PipelineFramework.PipelineFrameType.EndOfFile, frame);
-        return result;
+        return (int)handler.Invoke(Obratia.Managed.PipelineFramework.PipelineFrameType.PipelineFrameAudio, frame);
     }
 
     /// <summary>
     /// This writes a single byte at offset 28 of the native client.
     /// </summary>
-    internal static void SetWebCamFlag(CWebCamClient* client, bool newValue)
+    internal static void SetWebCamOpen(CWebCamClient* client, bool newValue)
     {
         *(bool*)((byte*)client + 28) = newValue;
     }
@@ -97,8 +94,7 @@ internal unsafe partial class Module1 {
     {
         // The format is the 4-byte int at offset 376, and the getter and setter must use the same
         // offset.
-        int result = *(int*)((byte*)client + 376);
-        return result;
+        return *(int*)((byte*)client + 376);
     }
 
     internal static void SetWebCamFormat(CWebCamClient* client, int format)
@@ -112,7 +108,7 @@ internal unsafe partial class Module1 {
         // This runs whatever the flags are. Only bit 0 frees the memory, so flags 3 deletes the
         // client and flags 2 does not. The same pointer is returned even after deletion, so
         // callers must not dereference it when bit 0 was set.
-        bfa(client);
+        WebCamClientDispose(client);
         if ((flags & 1u) != 0u)
         {
             delete(client);
@@ -120,23 +116,21 @@ internal unsafe partial class Module1 {
         return client;
     }
 
-    internal static int HandleWebCamFrameType0(void* context, CRtpFrame* frame)
+    internal static int HandleWebCamVideoFrame(void* context, CRtpFrame* frame)
     {
         Obratia.Managed.WebCamFramework.WebCamFrameDelegate handler =
             (Obratia.Managed.WebCamFramework.WebCamFrameDelegate)Marshal.GetDelegateForFunctionPointer(
                 new IntPtr(context), typeof(Obratia.Managed.WebCamFramework.WebCamFrameDelegate));
-        // The frame pointer is passed on unwrapped, tagged as Data, while the EndOfFile variant
+        // The frame pointer is passed on unwrapped, tagged as video, while the audio variant
         // differs only in its tag.
-        int result = (int)handler.Invoke(Obratia.Managed.WebCamFramework.WebCamFrameType.Data, frame);
-        return result;
+        return (int)handler.Invoke(Obratia.Managed.WebCamFramework.WebCamFrameType.WebCamFrameVideo, frame);
     }
 
-    internal static int HandleWebCamFrameType1(void* context, CRtpFrame* frame)
+    internal static int HandleWebCamAudioFrame(void* context, CRtpFrame* frame)
     {
         Obratia.Managed.WebCamFramework.WebCamFrameDelegate handler =
             (Obratia.Managed.WebCamFramework.WebCamFrameDelegate)Marshal.GetDelegateForFunctionPointer(
                 new IntPtr(context), typeof(Obratia.Managed.WebCamFramework.WebCamFrameDelegate));
-        int result = (int)handler.Invoke(Obratia.Managed.WebCamFramework.WebCamFrameType.EndOfFile, frame);
-        return result;
+        return (int)handler.Invoke(Obratia.Managed.WebCamFramework.WebCamFrameType.WebCamFrameAudio, frame);
     }
 }

@@ -51,5 +51,5 @@ internal unsafe partial class Module1
 	internal static void ContainerAudioPropertiesDispose(ContainerAudioProperties* o) { }
 	internal static void AudioWriterPropertiesDisposeUnmanaged(ContainerAudioWriterProperties* o) { }
 	internal static void ContainerSampleDispose(ContainerSample* o) { }
-	internal static void ber(ek* o) { }
+	internal static void EmbeddedHeaderDispose(EmbeddedHeader* o) { }
 }

@@ -131,9 +131,9 @@ internal unsafe partial class Module1
 				return;
 			CRtpFrame* record = FrameCreate(frame.Kind == DeviceFrameKind.Video ? ClassId.CRtpVideoFrame : ClassId.CPipelinePcmAudioFrame, frame.Kind == DeviceFrameKind.Video ? 2 : 1, frame.Data, frame.Number);
 			if (frame.Kind == DeviceFrameKind.Video)
-				HandlePipelineFrameType0(callback, record);
+				HandlePipelineVideoFrame(callback, record);
 			else
-				HandlePipelineFrameType1(callback, record);
+				HandlePipelineAudioFrame(callback, record);
 		});
 		return 0;
 	}
@@ -174,7 +174,7 @@ internal unsafe partial class Module1
 			return -19010;
 		CaptureDevice device = CaptureDevice.Connect(StringText(client->Host));
 		Attached[(int)client] = device;
-		SetWebCamFlag(client, true);
+		SetWebCamOpen(client, true);
 		void* callback = client->Callback;
 		uint format = (uint)GetWebCamFormat(client);
 		device.Open(29.97, frame =>
@@ -187,14 +187,14 @@ internal unsafe partial class Module1
 			frame.Data.CopyTo(data, start.Length);
 			CRtpFrame* record = FrameCreate(ClassId.CRtpVideoFrame, 2, data, frame.Number);
 			record->Format = format;
-			HandleWebCamFrameType0(callback, record);
+			HandleWebCamVideoFrame(callback, record);
 		});
 		return 0;
 	}
 
 	internal static int WebCamClose(_WebCam* handle)
 	{
-		SetWebCamFlag((CWebCamClient*)handle, false);
+		SetWebCamOpen((CWebCamClient*)handle, false);
 		return SessionClose((int)handle);
 	}
 
@@ -206,7 +206,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Closes the client's session and lets go of its host.
 	/// </summary>
-	internal static void bfa(CWebCamClient* client)
+	internal static void WebCamClientDispose(CWebCamClient* client)
 	{
 		SessionClose((int)client);
 		ReleaseSlot(&client->Host);

@@ -20,7 +20,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The number of live records.
 	/// </summary>
-	internal static int amy;
+	internal static int LiveRecords;
 
 	/// <summary>
 	/// Managed state that belongs to a record (a device session, a deck), by the record's address.
@@ -110,7 +110,7 @@ internal unsafe partial class Module1
 		CObject* o = (CObject*)@new((uint)sizeof(T));
 		o->Id = id;
 		o->References = 1;
-		Interlocked.Increment(ref amy);
+		Interlocked.Increment(ref LiveRecords);
 		return (T*)o;
 	}
 
@@ -134,7 +134,7 @@ internal unsafe partial class Module1
 		{
 			ObjectRelease(o);
 			delete(o);
-			Interlocked.Decrement(ref amy);
+			Interlocked.Decrement(ref LiveRecords);
 		}
 		return left;
 	}
@@ -237,7 +237,7 @@ internal unsafe partial class Module1
 				ReleaseSlot(&((CAtom*)o)->Next);
 				break;
 			case ClassId.CWebCamClient:
-				bfa((CWebCamClient*)o);
+				WebCamClientDispose((CWebCamClient*)o);
 				break;
 			case ClassId.CPipelineFrameClient:
 				PipelineClientDispose((_Pipeline*)o);

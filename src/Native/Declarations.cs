@@ -2,7 +2,7 @@ namespace Obratia.Dib
 {
 	// Records that only the native helpers nothing calls name (containers, MKV, MP4, profiles,
 	// storage, writers and readers): the plainest declarations that let those helpers compile.
-	public struct ek { }
+	public struct EmbeddedHeader { }
 	public struct CStream { }
 	public struct Container { }
 	public struct ContainerContext { }
