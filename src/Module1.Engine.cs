@@ -67,7 +67,7 @@ internal unsafe partial class Module1
 		CPipelineLogDevice* device = ObjectCreate<CPipelineLogDevice>(ClassId.CPipelineLogDevice);
 		e->Device = (int)device;
 		PipelineDeviceSetStateValue((CPipelineDevice*)device, DefaultPreroll);
-		SetLogDeviceBufferSize(device, 5);
+		SetLogDevicePostroll(device, 5);
 		return e;
 	}
 
@@ -241,7 +241,7 @@ internal unsafe partial class Module1
 		ObjectAddRef((CObject*)tape);
 		RaiseEvent(e, (CEvent*)tape);
 		device.Deck.Tape = StringText(*(int*)((byte*)tape + 20));
-		bool eject = GetTapeEventSecondaryFlag(tape) || (!GetTapeEventFlag(tape) && GetLogDeviceFlag(logDevice));
+		bool eject = GetTapeEventSecondaryFlag(tape) || (!GetTapeEventFlag(tape) && GetLogDeviceAutomaticEject(logDevice));
 		ObjectDestroy((CObject*)tape);
 		if (eject)
 		{
@@ -269,7 +269,7 @@ internal unsafe partial class Module1
 		CPipelinePrintDevice* printDevice = (CPipelinePrintDevice*)o->Device;
 		CTimeCode cue = o->Start;
 		cue.Frames = Math.Max(0, cue.Frames - PipelineDeviceGetStateValue((CPipelineDevice*)printDevice));
-		bool preview = GetPrintDeviceFlag(printDevice);
+		bool preview = GetPrintDevicePreview(printDevice);
 		byte[][] edit =
 		{
 			TimeBlock(0x24, 0x31, &cue),

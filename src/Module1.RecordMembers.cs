@@ -2,6 +2,7 @@ using System;
 using Obratia.Dib;
 using System.Runtime.InteropServices;
 using Obratia.Managed.Pipeline;
+using MediaVideo = Obratia.Managed.Media.VideoFormat;
 
 internal partial class Module1
 {
@@ -22,8 +23,8 @@ internal partial class Module1
 		// Dispose always runs. Bit 0 of t only decides whether the memory is freed too, so with t
 		// = 0 the object is cleaned up in place and stays allocated.
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region ContainerAudioSample
@@ -38,8 +39,8 @@ internal partial class Module1
 	{
 		AudioSampleDisposeUnmanaged(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region ContainerStream
@@ -55,8 +56,8 @@ internal partial class Module1
 	{
 		ContainerStreamDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region ContainerContext
@@ -76,8 +77,8 @@ internal partial class Module1
 	{
 		ContainerDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region ContainerReader
@@ -92,8 +93,8 @@ internal partial class Module1
 	{
 		ContainerReaderDisposeUnmanaged(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region ContainerWriter
@@ -108,8 +109,8 @@ internal partial class Module1
 	{
 		ContainerWriterDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region Mpeg4AvcDecoderConfiguration
@@ -123,8 +124,8 @@ internal partial class Module1
 	{
 		Mpeg4AvcDecoderConfigurationDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMpeg4ContainerReader
@@ -158,8 +159,8 @@ internal partial class Module1
 		CMpeg4ContainerReader* outer = (CMpeg4ContainerReader*)((byte*)o - 100);
 		ReleaseEmbeddedMpeg4Base(outer);
 		if ((t & 1u) != 0u)
-			delete((void*)outer);
-		return (void*)outer;
+			delete(outer);
+		return outer;
 	}
 	unsafe internal static void ReleaseEmbeddedMpeg4Base(CMpeg4ContainerReader* o)  // Destroy special member functions
 	{
@@ -189,8 +190,8 @@ internal partial class Module1
 	{
 		MkvObjectDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvDark
@@ -205,8 +206,8 @@ internal partial class Module1
 	{
 		MkvDarkDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvVoid
@@ -221,8 +222,8 @@ internal partial class Module1
 	{
 		MkvVoidDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvCrc32
@@ -237,8 +238,8 @@ internal partial class Module1
 	{
 		MkvCrc32Dispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvElement
@@ -253,8 +254,8 @@ internal partial class Module1
 	{
 		MkvElementDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvValue
@@ -268,8 +269,8 @@ internal partial class Module1
 	{
 		MkvValueDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvNumber
@@ -284,8 +285,8 @@ internal partial class Module1
 	{
 		MkvNumberDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvUnsigned
@@ -300,8 +301,8 @@ internal partial class Module1
 	{
 		MkvUnsignedDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvSigned
@@ -316,8 +317,8 @@ internal partial class Module1
 	{
 		MkvSignedDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvFloat
@@ -339,8 +340,8 @@ internal partial class Module1
 	{
 		MkvFloatDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvString
@@ -355,8 +356,8 @@ internal partial class Module1
 	{
 		MkvStringDispose(o);
 		if ((t & 1u) != 0u)
-			delete((void*)o);
-		return (void*)o;
+			delete(o);
+		return o;
 	}
 	#endregion
 	#region CMkvContainerWriter
@@ -367,8 +368,8 @@ internal partial class Module1
 		CMkvContainerWriter* outer = (CMkvContainerWriter*)((byte*)o - 672);
 		ReleaseEmbeddedMkvContainerWriterBase(outer);
 		if ((t & 1u) != 0u)
-			delete((void*)outer);
-		return (void*)outer;
+			delete(outer);
+		return outer;
 	}
 	unsafe internal static void ReleaseEmbeddedMkvContainerWriterBase(CMkvContainerWriter* o)  // Destroy special member functions
 	{
@@ -408,12 +409,12 @@ internal partial class Module1
 	/// <summary>
 	/// The flag is stored as a single byte at +4200. Reads treat any non-zero byte as true.
 	/// </summary>
-	unsafe internal static void SetPipelineFlag(CPipelineEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetIgnoreDiscontinuities(CPipelineEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
 		*(bool*)((byte*)o + 4200) = value;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetPipelineFlag(CPipelineEngine* o)  // get
+	unsafe internal static bool GetIgnoreDiscontinuities(CPipelineEngine* o)  // get
 	{
 		return *((byte*)o + 4200) != 0;
 	}
@@ -422,10 +423,10 @@ internal partial class Module1
 	unsafe internal static int SetHttpPort(CPipelineHttp* o, ushort port)  // set
 	{
 		// Because && binds tighter than ||, ports 0 and 1 pass, 2 to 1023 are rejected, 1024 to
-		// 49151 pass and anything above is rejected. For example, 80 returns -19003, 8080 is
-		// stored, and 0 is stored.
+		// 49151 pass and anything above is rejected. For example, 80 returns
+		// ARGUMENT_OUT_OF_RANGE, 8080 is stored, and 0 is stored.
 		if (port > 1 && port < 1024 || port > 49151)
-			return -19003;
+			return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
 		*(ushort*)((byte*)o + 16) = port;
 		return 0;
 	}
@@ -546,13 +547,13 @@ internal partial class Module1
 		// Only the Recording state counts as ready for a log device.
 		return PipelineDeviceGetState((CPipelineDevice*)o) == CPipelineDevice.State.Recording;
 	}
-	unsafe internal static int GetLogDeviceBufferSize(CPipelineLogDevice* o)  // get
+	unsafe internal static int GetLogDevicePostroll(CPipelineLogDevice* o)  // get
 	{
 		return *(int*)((byte*)o + 108);
 	}
-	unsafe internal static void SetLogDeviceBufferSize(CPipelineLogDevice* o, int value)  // set
+	unsafe internal static void SetLogDevicePostroll(CPipelineLogDevice* o, int value)  // set
 	{
-		// The buffer size is clamped to the range 1 to 30: 0 becomes 1 and 45 becomes 30.
+		// The postroll is clamped to the range 1 to 30: 0 becomes 1 and 45 becomes 30.
 		if (value < 1)
 			value = 1;
 		if (value > 30)
@@ -560,42 +561,42 @@ internal partial class Module1
 		*(int*)((byte*)o + 108) = value;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetLogDeviceFlag(CPipelineLogDevice* o)  // get
+	unsafe internal static bool GetLogDeviceAutomaticEject(CPipelineLogDevice* o)  // get
 	{
 		return *((byte*)o + 116) != 0;
 	}
-	unsafe internal static void SetLogDeviceFlag(CPipelineLogDevice* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetLogDeviceAutomaticEject(CPipelineLogDevice* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
 		*(bool*)((byte*)o + 116) = value;
 	}
 	#endregion
 	#region CPipelineLogEngine
-	unsafe internal static int GetLogEngineBufferSize(CPipelineLogEngine* o)  // get
+	unsafe internal static int GetLogEnginePreroll(CPipelineLogEngine* o)  // get
 	{
 		// Every log engine accessor goes through the device pointer at +4248, so that pointer must
 		// be set before any of them is called.
 		return PipelineDeviceGetStateValue((CPipelineDevice*)(*(int*)((byte*)o + 4248)));
 	}
-	unsafe internal static void SetLogEngineBufferSize(CPipelineLogEngine* o, int value)  // set
+	unsafe internal static void SetLogEnginePreroll(CPipelineLogEngine* o, int value)  // set
 	{
 		PipelineDeviceSetStateValue((CPipelineDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
-	unsafe internal static int GetLogEngineDeviceBufferSize(CPipelineLogEngine* o)  // get
+	unsafe internal static int GetLogEnginePostroll(CPipelineLogEngine* o)  // get
 	{
-		return GetLogDeviceBufferSize((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)));
+		return GetLogDevicePostroll((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)));
 	}
-	unsafe internal static void SetLogEngineDeviceBufferSize(CPipelineLogEngine* o, int value)  // set
+	unsafe internal static void SetLogEnginePostroll(CPipelineLogEngine* o, int value)  // set
 	{
-		SetLogDeviceBufferSize((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)), value);
+		SetLogDevicePostroll((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetLogEngineFlag(CPipelineLogEngine* o)  // get
+	unsafe internal static bool GetLogEngineAutomaticEject(CPipelineLogEngine* o)  // get
 	{
-		return GetLogDeviceFlag((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)));
+		return GetLogDeviceAutomaticEject((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)));
 	}
-	unsafe internal static void SetLogEngineFlag(CPipelineLogEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetLogEngineAutomaticEject(CPipelineLogEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
-		SetLogDeviceFlag((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)), value);
+		SetLogDeviceAutomaticEject((CPipelineLogDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
 	#endregion
 	#region CPipelinePrintDevice
@@ -626,23 +627,23 @@ internal partial class Module1
 		*(int*)((byte*)o + 1148) = (int)value;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetPrintDeviceFlag(CPipelinePrintDevice* o)  // get
+	unsafe internal static bool GetPrintDevicePreview(CPipelinePrintDevice* o)  // get
 	{
 		return *((byte*)o + 1152) != 0;
 	}
-	unsafe internal static void SetPrintDeviceFlag(CPipelinePrintDevice* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetPrintDevicePreview(CPipelinePrintDevice* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
 		*(bool*)((byte*)o + 1152) = value;
 	}
 	#endregion
 	#region CPipelinePrintEngine
-	unsafe internal static int GetPrintEngineBufferSize(CPipelinePrintEngine* o)  // get
+	unsafe internal static int GetPrintEnginePreroll(CPipelinePrintEngine* o)  // get
 	{
 		// Every print engine accessor goes through the device pointer at +4248 in the same way, so
 		// that pointer must be set first.
 		return PipelineDeviceGetStateValue((CPipelineDevice*)(*(int*)((byte*)o + 4248)));
 	}
-	unsafe internal static void SetPrintEngineBufferSize(CPipelinePrintEngine* o, int value)  // set
+	unsafe internal static void SetPrintEnginePreroll(CPipelinePrintEngine* o, int value)  // set
 	{
 		PipelineDeviceSetStateValue((CPipelineDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
@@ -663,13 +664,13 @@ internal partial class Module1
 		SetPrintEditFlags((CPipelinePrintDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetPrintEngineFlag(CPipelinePrintEngine* o)  // get
+	unsafe internal static bool GetPrintEnginePreview(CPipelinePrintEngine* o)  // get
 	{
-		return GetPrintDeviceFlag((CPipelinePrintDevice*)(*(int*)((byte*)o + 4248)));
+		return GetPrintDevicePreview((CPipelinePrintDevice*)(*(int*)((byte*)o + 4248)));
 	}
-	unsafe internal static void SetPrintEngineFlag(CPipelinePrintEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetPrintEnginePreview(CPipelinePrintEngine* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
-		SetPrintDeviceFlag((CPipelinePrintDevice*)(*(int*)((byte*)o + 4248)), value);
+		SetPrintDevicePreview((CPipelinePrintDevice*)(*(int*)((byte*)o + 4248)), value);
 	}
 	#endregion
 	unsafe internal static uint GetControlledPlayoutCount(CPipelineControlledPlayoutEngine* o)
@@ -681,47 +682,47 @@ internal partial class Module1
 	#region CPipelineQuickTimePresentation
 	unsafe internal static int SetQuickTimeFormat(CPipelineQuickTimePresentation* o, uint format)  // set
 	{
-		// Only the listed values are stored at +28. Any other value returns -19003 and leaves the
-		// stored format as it was.
+		// Only the listed values are stored at +28. Any other value returns ARGUMENT_OUT_OF_RANGE
+		// and leaves the stored format as it was.
 		switch (format)
 		{
-			case 846624121u:
-			case 1096172361u:
-			case 1634755432u:
-			case 1634755438u:
-			case 1634755439u:
-			case 1634755443u:
-			case 1684943152u:
-			case 1684945000u:
-			case 1684945004u:
-			case 1684945011u:
-			case 1685468526u:
-			case 1685468528u:
-			case 1685480224u:
-			case 1685480304u:
-			case 1685481522u:
-			case 1685481523u:
-			case 1685481525u:
-			case 1685481526u:
-			case 1685481584u:
-			case 1685481585u:
-			case 1685483630u:
-			case 1685483632u:
-			case 1835692129u:
-			case 1836069494u:
-			case 1836594030u:
-			case 1836594032u:
-			case 1836594286u:
-			case 1836594288u:
-			case 1836594542u:
-			case 1836594544u:
-			case 1983000880u:
-			case 2019833186u:
-			case 2019833187u:
+			case (uint)MediaVideo.YUV422:
+			case (uint)MediaVideo.AVCIntra:
+			case (uint)MediaVideo.ProResHQ:
+			case (uint)MediaVideo.ProResSQ:
+			case (uint)MediaVideo.ProResProxy:
+			case (uint)MediaVideo.ProResLT:
+			case (uint)MediaVideo.DNxHD10HQ:
+			case (uint)MediaVideo.DNxHD8HQ:
+			case (uint)MediaVideo.DNxHD8LQ:
+			case (uint)MediaVideo.DNxHD8SQ:
+			case (uint)MediaVideo.DVCPro50NTSC:
+			case (uint)MediaVideo.DVCPro50PAL:
+			case (uint)MediaVideo.DVS25NTSC:
+			case (uint)MediaVideo.DVC25PAL:
+			case (uint)MediaVideo.DVCProHD1080p25:
+			case (uint)MediaVideo.DVCProHD1080p30:
+			case (uint)MediaVideo.DVCProHD1080i50:
+			case (uint)MediaVideo.DVCProHD1080i60:
+			case (uint)MediaVideo.DVCProHD720p60:
+			case (uint)MediaVideo.DVCProHD720p50:
+			case (uint)MediaVideo.DVC25ProNTSC:
+			case (uint)MediaVideo.DVC25ProPAL:
+			case (uint)MediaVideo.MJPEGA:
+			case (uint)MediaVideo.MPEG2IFrame:
+			case (uint)MediaVideo.IMX30NTSC:
+			case (uint)MediaVideo.IMX30PAL:
+			case (uint)MediaVideo.IMX40NTSC:
+			case (uint)MediaVideo.IMX40PAL:
+			case (uint)MediaVideo.IMX50NTSC:
+			case (uint)MediaVideo.IMX50PAL:
+			case (uint)MediaVideo.YUV10b422:
+			case (uint)MediaVideo.XDCAM4221080i60:
+			case (uint)MediaVideo.XDCAM4221080i50:
 				*(int*)((byte*)o + 28) = (int)format;
 				return 0;
 			default:
-				return -19003;
+				return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
 		}
 	}
 	unsafe internal static int SetQuickTimeFrameRate(CPipelineQuickTimePresentation* o, double value)  // set
@@ -731,13 +732,13 @@ internal partial class Module1
 		*frameRate = value;
 		// The new rate is written before it is checked, so a rejected rate restores the previous
 		// value and the field never keeps a bad one. Matching uses exact double equality: 29.97
-		// passes, but 29.970001 or 23.98 returns -19003.
+		// passes, but 29.970001 or 23.98 returns ARGUMENT_OUT_OF_RANGE.
 		if (*frameRate == 23.976 || *frameRate == 24d || *frameRate == 25d || *frameRate == 29.97
 			|| *frameRate == 30d || *frameRate == 50d || *frameRate == 59.94 || *frameRate == 60d)
 			return 0;
 
 		*frameRate = previous;
-		return -19003;
+		return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
 	}
 	#endregion
 	unsafe internal static void InvokeStateChanged(void* context, CPipelineEngine.State state)

@@ -103,8 +103,8 @@ namespace Obratia.Dib
 		}
 
 		private CPipelineEngine* Self { get { return (CPipelineEngine*)Unsafe.AsPointer(ref this); } }
-		public bool GetIgnoreDiscontinuities() { return Module1.GetPipelineFlag(Self); }
-		public void SetIgnoreDiscontinuities(bool value) { Module1.SetPipelineFlag(Self, value); }
+		public bool GetIgnoreDiscontinuities() { return Module1.GetIgnoreDiscontinuities(Self); }
+		public void SetIgnoreDiscontinuities(bool value) { Module1.SetIgnoreDiscontinuities(Self, value); }
 	}
 
 	/// <summary>
@@ -132,12 +132,12 @@ namespace Obratia.Dib
 		[FieldOffset(4248)] public int Device;
 
 		private CPipelineLogEngine* Self { get { return (CPipelineLogEngine*)Unsafe.AsPointer(ref this); } }
-		public bool GetAutomaticallyEjectTapes() { return Module1.GetLogEngineFlag(Self); }
-		public void SetAutomaticallyEjectTapes(bool value) { Module1.SetLogEngineFlag(Self, value); }
-		public int GetPreroll() { return Module1.GetLogEngineBufferSize(Self); }
-		public void SetPreroll(int value) { Module1.SetLogEngineBufferSize(Self, value); }
-		public int GetPostroll() { return Module1.GetLogEngineDeviceBufferSize(Self); }
-		public void SetPostroll(int value) { Module1.SetLogEngineDeviceBufferSize(Self, value); }
+		public bool GetAutomaticallyEjectTapes() { return Module1.GetLogEngineAutomaticEject(Self); }
+		public void SetAutomaticallyEjectTapes(bool value) { Module1.SetLogEngineAutomaticEject(Self, value); }
+		public int GetPreroll() { return Module1.GetLogEnginePreroll(Self); }
+		public void SetPreroll(int value) { Module1.SetLogEnginePreroll(Self, value); }
+		public int GetPostroll() { return Module1.GetLogEnginePostroll(Self); }
+		public void SetPostroll(int value) { Module1.SetLogEnginePostroll(Self, value); }
 	}
 
 	/// <summary>
@@ -152,10 +152,10 @@ namespace Obratia.Dib
 		[FieldOffset(4288)] public CTimeCode End;
 
 		private CPipelinePrintEngine* Self { get { return (CPipelinePrintEngine*)Unsafe.AsPointer(ref this); } }
-		public bool GetPreview() { return Module1.GetPrintEngineFlag(Self); }
-		public void SetPreview(bool value) { Module1.SetPrintEngineFlag(Self, value); }
-		public int GetPreroll() { return Module1.GetPrintEngineBufferSize(Self); }
-		public void SetPreroll(int value) { Module1.SetPrintEngineBufferSize(Self, value); }
+		public bool GetPreview() { return Module1.GetPrintEnginePreview(Self); }
+		public void SetPreview(bool value) { Module1.SetPrintEnginePreview(Self, value); }
+		public int GetPreroll() { return Module1.GetPrintEnginePreroll(Self); }
+		public void SetPreroll(int value) { Module1.SetPrintEnginePreroll(Self, value); }
 		public int GetEditMode() { return Module1.GetPrintEngineEditMode(Self); }
 		public void SetEditMode(CPipelineDeviceMessage.EditMode value) { Module1.SetPrintEngineEditMode(Self, value); }
 		public int GetEditFlags() { return Module1.GetPrintEngineEditFlags(Self); }
