@@ -44,9 +44,7 @@ public Int32 Length
 	{
 		// This is read from the native object on every call and is only valid before Dispose,
 		// which nulls @object.
-		Int32 _val =
-			Module1.ByteArrayGetLength(@object);
-		return _val;
+		return Module1.ByteArrayGetLength(@object);
 	}
 }
 // gets a raw pointer to the managed array
@@ -54,12 +52,9 @@ public IntPtr Data
 {
 	get
 	{
-		IntPtr _val;
 		// The pointer aims into native memory held by the array and is usable only while this
 		// wrapper still holds its reference.
-		IntPtr ptr = new IntPtr((void*)Module1.ByteArrayGetData(@object));
-        _val = ptr;
-		return _val;
+		return new IntPtr(Module1.ByteArrayGetData(@object));
 	}
 }
 #endregion
@@ -70,9 +65,7 @@ public IntPtr Data
 public Byte[] ToByteArray()
 {
 	// Each call produces a managed Byte[] from the native array via Convert.
-	Byte[] object_val = 
-		ByteArray.Convert(@object);
-	return object_val;
+	return ByteArray.Convert(@object);
 }
 #endregion
 }

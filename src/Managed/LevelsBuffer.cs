@@ -17,13 +17,13 @@ namespace Obratia.Managed
 		/// <summary>
 		/// Clearing the pointer prevents a second delete when Dispose and the finalizer both run.
 		/// </summary>
-		private unsafe void DisposeUnmanaged() { if( value != null ) Module1.delete( (void*) value ); value = null; }
+		private unsafe void DisposeUnmanaged() { if( value != null ) Module1.delete( value ); value = null; }
 
 		internal unsafe CPipelineAudioMeter.Levels* Value { get { return value; } }
 
-		virtual protected unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool o )
+		virtual protected unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing )
 		{
-			if( o ) DisposeManaged();
+			if( disposing ) DisposeManaged();
 			/** This branch is called automatically by the GC. It must not clean
 			 * out -managed- resources ! Unmanaged only. */ 
 			else DisposeUnmanaged();

@@ -54,8 +54,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CRtpFrame* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 
@@ -118,8 +117,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CRtpProfile* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 
@@ -178,8 +176,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CPipelineTrigger* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 
@@ -238,8 +235,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CPipelineMetadata* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 
@@ -298,8 +294,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CPipelineFileNamingConvention* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 

@@ -46,8 +46,7 @@ namespace Obratia.Managed
 		{
 			get
 			{
-				CPipelineEngine* result = this.@object;
-				return result;
+				return this.@object;
 			}
 		}
 

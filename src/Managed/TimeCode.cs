@@ -27,7 +27,6 @@ namespace Media {
             {
                 if (!success){ this.Dispose(true); }
             }
-            return;
         }
 
 	    /// <summary>
@@ -46,7 +45,6 @@ namespace Media {
             {
                 if (!success){ this.Dispose(true); }
             }
-            return;
         }
 
         // for internal use only

@@ -34,9 +34,9 @@ namespace Obratia.Managed
 
 		unsafe internal CPipelineClip* Object { get { return @object; } }
 
-		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool o )
+		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing )
 		{
-			if ( o )
+			if ( disposing )
 				DisposeManaged();
 			/** This branch is called automatically by the GC. It must not clean
 			 * out -managed- resources ! Unmanaged only. */
@@ -82,9 +82,9 @@ namespace Obratia.Managed
 
 		unsafe internal CPipelineReader* Object { get { return @object; } }
 
-		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool o )
+		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing )
 		{
-			if ( o )
+			if ( disposing )
 				DisposeManaged();
 			/** This branch is called automatically by the GC. It must not clean
 			 * out -managed- resources ! Unmanaged only. */
@@ -124,9 +124,9 @@ namespace Obratia.Managed
 
 		unsafe internal CPipelineAudioMeter* Object { get { return @object; } }
 
-		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool o )
+		virtual protected unsafe void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing )
 		{
-			if ( o )
+			if ( disposing )
 				DisposeManaged();
 			/** This branch is called automatically by the GC. It must not clean
 			 * out -managed- resources ! Unmanaged only. */

@@ -60,9 +60,7 @@ public static bool operator !=(Guid left, Guid right)
 /// </summary>
 public System.ValueType ToGuid()
 {
-	System.ValueType object_val = 
-		(System.ValueType)Convert(value);
-	return object_val;
+	return (System.ValueType)Convert(value);
 }
 #endregion
 }

@@ -59,8 +59,7 @@ public static String FromString(string value)
 public override string ToString()
 {
 	// Each call builds a fresh copy, and after Dispose it returns null.
-	string object_val = String.Convert(@object);
-	return object_val;
+	return String.Convert(@object);
 }
 #endregion
 }

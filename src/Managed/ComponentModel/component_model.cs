@@ -78,15 +78,13 @@ public class DibEnumConverter<T> : BaseEnumConverter {
     public static object Parse(string text)
     {
         DibEnumConverter<T> converter = new DibEnumConverter<T>();
-        object result = converter.ConvertFromInvariantString(text);
-        return result;
+        return converter.ConvertFromInvariantString(text);
     }
 
     public static string ToString(object value)
     {
         DibEnumConverter<T> converter = new DibEnumConverter<T>();
-        string result = converter.ConvertToInvariantString(value);
-        return result;
+        return converter.ConvertToInvariantString(value);
     }
 }
 

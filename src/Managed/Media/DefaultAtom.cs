@@ -13,9 +13,7 @@ internal new CDefaultAtom* Object
 {
 	get
 	{
-		CDefaultAtom* pVal;
-		pVal = (CDefaultAtom*)base.Object;
-		return pVal;
+		return (CDefaultAtom*)base.Object;
 	}
 }
 #endregion

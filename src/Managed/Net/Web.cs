@@ -82,8 +82,7 @@ namespace Obratia.Managed.Net
 		{
 			get
 			{
-				CRtpVideoFrame* result = (CRtpVideoFrame*)this.@object;
-				return result;
+				return (CRtpVideoFrame*)this.@object;
 			}
 		}
 	}
@@ -97,8 +96,7 @@ namespace Obratia.Managed.Net
 		{
 			get
 			{
-				CRtpAudioFrame* result = (CRtpAudioFrame*)this.@object;
-				return result;
+				return (CRtpAudioFrame*)this.@object;
 			}
 		}
 	}
@@ -112,8 +110,7 @@ namespace Obratia.Managed.Net
 		{
 			get
 			{
-				CRtpApplicationFrame* result = (CRtpApplicationFrame*)this.@object;
-				return result;
+				return (CRtpApplicationFrame*)this.@object;
 			}
 		}
 	}

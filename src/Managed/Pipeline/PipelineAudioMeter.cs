@@ -56,9 +56,9 @@ namespace Obratia.Managed.Pipeline
 
 		private void DisposeManaged() { }
 		
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool o)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if ( o )
+			if ( disposing )
 			{
 				try { DisposeManaged(); }
 				finally { base.Dispose( true ); }

@@ -57,7 +57,7 @@ namespace Obratia.Managed.Pipeline
         {
             // Same argument rules as the manual trigger: a null convention means the session's
             // convention, metadata must be non-null, and duration is 0 or at least 2 frames.
-            return (Result)Module1.BreakTriggerConfigure(Object, convention != null ? convention.Object : null, (int) duration, metadata.Object);
+            return (Result)Module1.BreakTriggerConfigure(Object, convention != null ? convention.Object : null, duration, metadata.Object);
         }
         
         /// <summary>
@@ -99,11 +99,10 @@ namespace Obratia.Managed.Pipeline
         {
             get
             {
-                Dib.CPipelineClip* pClip = null;
                 PipelineClip clip = null;
                 // The wrapper is created before the local reference is released. Releasing first
                 // would leave the wrapper holding a released pointer.
-                pClip = Module1.BreakTriggerGetClip(Object);
+                Dib.CPipelineClip* pClip = Module1.BreakTriggerGetClip(Object);
                 if (pClip != null)
                     clip = new PipelineClip(pClip);
                 if (pClip != null)

@@ -29,31 +29,31 @@ namespace Obratia.Managed.Pipeline
 		{
 			// Path is write-only. The value is first converted to a native string and then passed
 			// as a byte pointer.
-			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipGetNameByString( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
+			set { Obratia.Managed.String str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipGetNameByString( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
 		}
 		
 		public unsafe string Tape
 		{
-			set { Obratia.Managed.String str = null; str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipSetTitle( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
+			set { Obratia.Managed.String str = Obratia.Managed.String.FromString( value ); Module1.PipelineClipSetTitle( this.Object, Module1.StringGetSBytePointer( str.Object ) ) ; }
 		}
 		
 		public unsafe PipelineFileNamingConvention NamingConvention
 		{
 			// The wrapper is built from the native object before the local pointer is destroyed
 			// and cleared.
-			get { CPipelineFileNamingConvention* n = null; PipelineFileNamingConvention o = null; n = Module1.PipelineClipGetFileNamingConvention( this.Object ); o = new PipelineFileNamingConvention( n ); if( n != null ) { Module1.ObjectDestroy((CObject*)n); n = null; } return o; }
+			get { CPipelineFileNamingConvention* native = Module1.PipelineClipGetFileNamingConvention( this.Object ); PipelineFileNamingConvention convention = new PipelineFileNamingConvention( native ); if( native != null ) { Module1.ObjectDestroy((CObject*)native); native = null; } return convention; }
 			set { Module1.PipelineClipSetFileNamingConvention( this.Object, value.Object ); }
 		}
 		
 		public unsafe PipelineMetadata Metadata
 		{
 			// The local native pointer is destroyed once the wrapper exists.
-			get { CPipelineMetadata* n = null; PipelineMetadata o = null; n = Module1.PipelineClipGetMetadata( this.Object ); o = new PipelineMetadata( n ); Module1.ObjectDestroy((CObject*)n); return o; }
+			get { CPipelineMetadata* native = Module1.PipelineClipGetMetadata( this.Object ); PipelineMetadata metadata = new PipelineMetadata( native ); Module1.ObjectDestroy((CObject*)native); return metadata; }
 			set { Module1.PipelineClipSetMetadata( this.Object, value.Object ); }
 		}
 		public unsafe PipelinePresentation Presentation
 		{
-			get { CPipelinePresentation* n = null; PipelinePresentation o = null; n = Module1.PipelineClipGetPresentation( this.Object ); o = new PipelinePresentation( n ); if( n != null ) { Module1.ObjectDestroy((CObject*)n); n = null; } return o; }
+			get { CPipelinePresentation* native = Module1.PipelineClipGetPresentation( this.Object ); PipelinePresentation presentation = new PipelinePresentation( native ); if( native != null ) { Module1.ObjectDestroy((CObject*)native); native = null; } return presentation; }
 		}
 
 		/// <summary>
@@ -130,9 +130,9 @@ namespace Obratia.Managed.Pipeline
 		/// <summary>
 		/// The try/finally makes the base release the native clip even if managed cleanup throws.
 		/// </summary>
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool o)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if ( o )
+			if ( disposing )
 			{
 				try { DisposeManaged(); }
 				finally { base.Dispose( true ); }

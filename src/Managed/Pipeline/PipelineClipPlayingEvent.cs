@@ -14,8 +14,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get 
 			{ 
-				Dib.CPipelineClipPlayingEvent * o = (Dib.CPipelineClipPlayingEvent *) base.Object; 
-				return o;
+				return (Dib.CPipelineClipPlayingEvent *) base.Object; 
 			}
 		}
 		unsafe internal PipelineClipPlayingEvent(Dib.CPipelineClipPlayingEvent *unmanagedEvent)

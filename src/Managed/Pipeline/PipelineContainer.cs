@@ -36,11 +36,10 @@ namespace Obratia.Managed.Pipeline
         {
             set
             {
-                String assign = null;
-                assign = String.FromString(value);
-                // The native side must copy the name, because assign can be collected once this
+                String text = String.FromString(value);
+                // The native side must copy the name, because text can be collected once this
                 // call returns.
-                Module1.PipelineContainerSetName(Object, Module1.StringGetSBytePointer(assign.Object));
+                Module1.PipelineContainerSetName(Object, Module1.StringGetSBytePointer(text.Object));
             }
         }
 
@@ -125,8 +124,7 @@ namespace Obratia.Managed.Pipeline
         /// </summary>
         public static Boolean ContainerSupportsAudio(AudioFormat format, Int32 channels, Int32 rate)
         {
-            Boolean ret = Module1.TimeBaseApproxInts((uint)format, channels, rate);
-            return ret;
+            return Module1.TimeBaseApproxInts((uint)format, channels, rate);
         }
 
         public static Boolean ContainerSupportsVideo(VideoFormat format, PipelinePresentation.Horizontal horizontal,
@@ -134,13 +132,12 @@ namespace Obratia.Managed.Pipeline
         {
             // Passes the enums as their raw packed four-character values, and the rate as a
             // double.
-            Boolean ret = Module1.TimeBaseApproxDouble(
+            return Module1.TimeBaseApproxDouble(
                 (uint)format,
                 (uint)horizontal,
                 (uint)vertical,
                 rate
                 );
-            return ret;
         }
 
         #endregion
@@ -197,20 +194,18 @@ namespace Obratia.Managed.Pipeline
         /// </summary>
         public static Boolean ContainerSupportsAudio(AudioFormat format, Int32 channels, Int32 rate)
         {
-            Boolean ret = Module1.RationalMatchesIntsA((uint)format, channels, rate);
-            return ret;
+            return Module1.RationalMatchesIntsA((uint)format, channels, rate);
         }
 
         public static Boolean ContainerSupportsVideo(VideoFormat format, PipelinePresentation.Horizontal horizontal,
             PipelinePresentation.Vertical vertical, double rate)
         {
-            Boolean ret = Module1.RationalMatchesDoubleA(
+            return Module1.RationalMatchesDoubleA(
                 (uint)format,
                 (uint)horizontal,
                 (uint)vertical,
                 rate
                 );
-            return ret;
         }
         #endregion
 
@@ -264,20 +259,18 @@ namespace Obratia.Managed.Pipeline
         /// </summary>
         public static Boolean ContainerSupportsAudio(AudioFormat format, Int32 channels, Int32 rate)
         {
-            Boolean ret = Module1.RationalMatchesIntsB((uint)format, channels, rate);
-            return ret;
+            return Module1.RationalMatchesIntsB((uint)format, channels, rate);
         }
 
         public static Boolean ContainerSupportsVideo(VideoFormat format, PipelinePresentation.Horizontal horizontal,
             PipelinePresentation.Vertical vertical, double rate)
         {
-            Boolean ret = Module1.RationalMatchesDoubleB(
+            return Module1.RationalMatchesDoubleB(
                 (uint)format,
                 (uint)horizontal,
                 (uint)vertical,
                 rate
                 );
-            return ret;
         }
         #endregion
 

@@ -149,14 +149,11 @@ namespace Obratia.Managed.Pipeline
         /// </summary>
         private static unsafe PipelineDeviceMessage CreateAndRelease(Dib.CPipelineDeviceMessage* internalMessage)
         {
-            PipelineDeviceMessage retVal = null;
-
             // The wrapper must be constructed before the release below. The other order would
             // leave it holding a released object.
-            retVal = new PipelineDeviceMessage(internalMessage);
+            PipelineDeviceMessage retVal = new PipelineDeviceMessage(internalMessage);
             if (internalMessage != null)
                 Module1.ObjectDestroy((Dib.CObject*)internalMessage);
-            internalMessage = null;
             return retVal;
         }
         #endregion

@@ -164,13 +164,13 @@ namespace Obratia.Managed.Pipeline
         /// The handler is copied to a local first, so an unsubscribe on another thread between the
         /// check and the call cannot cause a null dereference.
         /// </summary>
-        protected virtual void raise_StateChanged(State value0) { StateChangedHandler handler = StateChanged; if (handler != null) handler.Invoke(value0); }
+        protected virtual void raise_StateChanged(State state) { StateChangedHandler handler = StateChanged; if (handler != null) handler.Invoke(state); }
 
         public virtual event SessionEventHandler SessionEvent;
-        protected virtual void raise_SessionEvent(Event value0) { SessionEventHandler handler = SessionEvent; if (handler != null) handler.Invoke(value0); }
+        protected virtual void raise_SessionEvent(Event engineEvent) { SessionEventHandler handler = SessionEvent; if (handler != null) handler.Invoke(engineEvent); }
 
         public virtual event SessionErrorHandler SessionError;
-        protected virtual void raise_SessionError(Result value0) { SessionErrorHandler handler = SessionError; if (handler != null) handler.Invoke(value0); }
+        protected virtual void raise_SessionError(Result error) { SessionErrorHandler handler = SessionError; if (handler != null) handler.Invoke(error); }
 
         /// <summary>
         /// Per the delegate's own remarks, this can be raised on an unmanaged thread, so
@@ -181,7 +181,7 @@ namespace Obratia.Managed.Pipeline
         /// With no subscriber, OK is reported. The Result is passed back as is, so a subscriber's
         /// return value decides the frame's outcome.
         /// </summary>
-        protected virtual Result raise_FrameReceived(RtpFrame value0) { FrameReceivedHandler handler = FrameReceived; return handler != null ? handler.Invoke(value0) : Result.OK; }
+        protected virtual Result raise_FrameReceived(RtpFrame frame) { FrameReceivedHandler handler = FrameReceived; return handler != null ? handler.Invoke(frame) : Result.OK; }
 
         /// <summary>
         /// The number of clips for object

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using Obratia.Dib;
-using NativeObjectWrapper = Obratia.Managed.EventHandle;
 
 namespace Obratia.Managed.Pipeline
 {
@@ -70,8 +69,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineLogDeviceTapeEvent* result = (CPipelineLogDeviceTapeEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineLogDeviceTapeEvent*)base.Object;
 			}
 		}
 
@@ -83,8 +81,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.SetTapeEventName(this.Object, text.Object);
 			}
 		}
@@ -98,8 +95,7 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.GetTapeEventFlag(this.Object);
-				return result;
+				return Module1.GetTapeEventFlag(this.Object);
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -113,8 +109,7 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.GetTapeEventSecondaryFlag(this.Object);
-				return result;
+				return Module1.GetTapeEventSecondaryFlag(this.Object);
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -129,8 +124,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceManualEvent* result = (CPipelineDeviceManualEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceManualEvent*)base.Object;
 			}
 		}
 
@@ -143,8 +137,7 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.GetManualEventFlag(this.Object);
-				return result;
+				return Module1.GetManualEventFlag(this.Object);
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -159,8 +152,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceDisconnectedEvent* result = (CPipelineDeviceDisconnectedEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceDisconnectedEvent*)base.Object;
 			}
 		}
 
@@ -174,8 +166,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceFailedEvent* result = (CPipelineDeviceFailedEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceFailedEvent*)base.Object;
 			}
 		}
 
@@ -189,8 +180,7 @@ namespace Obratia.Managed.Pipeline
 			{
 				// The cast does no range check. A native value outside ReasonCode comes through as
 				// an undefined enum value.
-				PipelineDeviceFailedEvent.ReasonCode result = (PipelineDeviceFailedEvent.ReasonCode)Module1.DeviceFailedEventGetReason(this.Object);
-				return result;
+				return (PipelineDeviceFailedEvent.ReasonCode)Module1.DeviceFailedEventGetReason(this.Object);
 			}
 		}
 
@@ -209,8 +199,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceLocalEvent* result = (CPipelineDeviceLocalEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceLocalEvent*)base.Object;
 			}
 		}
 
@@ -224,8 +213,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceRecordInhibitEvent* result = (CPipelineDeviceRecordInhibitEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceRecordInhibitEvent*)base.Object;
 			}
 		}
 
@@ -239,8 +227,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineDeviceTapeOutEvent* result = (CPipelineDeviceTapeOutEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineDeviceTapeOutEvent*)base.Object;
 			}
 		}
 
@@ -265,8 +252,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				CPipelineClipEvent* result = (CPipelineClipEvent*)((CEvent*)base.Object);
-				return result;
+				return (CPipelineClipEvent*)base.Object;
 			}
 		}
 
@@ -286,8 +272,7 @@ namespace Obratia.Managed.Pipeline
 					Module1.ObjectDestroy((CObject*)nativeClip);
 					nativeClip = null;
 				}
-				PipelineClip clip = result;
-				return clip;
+				return result;
 			}
 		}
 
@@ -295,8 +280,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				Result result = (Result)Module1.ClipEventGetType(this.Object);
-				return result;
+				return (Result)Module1.ClipEventGetType(this.Object);
 			}
 		}
 
@@ -316,14 +300,13 @@ namespace Obratia.Managed.Pipeline
 
 		/// <summary>
 		/// The base Object is hidden by this declaration, so the pointer is read through
-		/// NativeObjectWrapper and cast to the writer event.
+		/// EventHandle and cast to the writer event.
 		/// </summary>
 		internal unsafe CPipelineWriterEvent* Object
 		{
 			get
 			{
-				CPipelineWriterEvent* result = (CPipelineWriterEvent*)((NativeObjectWrapper)this).Object;
-				return result;
+				return (CPipelineWriterEvent*)((EventHandle)this).Object;
 			}
 		}
 
@@ -331,8 +314,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				double result = Module1.WriterEventGetTime(this.Object);
-				return result;
+				return Module1.WriterEventGetTime(this.Object);
 			}
 		}
 
@@ -341,8 +323,7 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool result = Module1.WriterEventIsComplete(this.Object);
-				return result;
+				return Module1.WriterEventIsComplete(this.Object);
 			}
 		}
 
@@ -354,8 +335,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			get
 			{
-				Result result = (Result)Module1.ClipEventGetType((CPipelineClipEvent*)this.Object);
-				return result;
+				return (Result)Module1.ClipEventGetType((CPipelineClipEvent*)this.Object);
 			}
 		}
 

@@ -10,21 +10,21 @@ namespace Obratia.Managed.Pipeline
 		/// The empty try has nothing to release; the finally still runs the base disposal on both
 		/// paths.
 		/// </summary>
-		protected override void Dispose(bool o)
+		protected override void Dispose(bool disposing)
 		{
-			if (o)
+			if (disposing)
 			{
 				try
 				{
 				}
 				finally
 				{
-					base.Dispose(o);
+					base.Dispose(disposing);
 				}
 			}
 			else
 			{
-				base.Dispose(o);
+				base.Dispose(disposing);
 			}
 		}
 	}

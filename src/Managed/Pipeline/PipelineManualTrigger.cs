@@ -59,7 +59,7 @@ namespace Obratia.Managed.Pipeline
             // selects the session's convention. Metadata is dereferenced unconditionally and must
             // be non-null. Duration 0 means unlimited; otherwise it must be at least 2 frames, so
             // 1 is not a valid length.
-            return (Result)Module1.ManualTriggerConfigure(Object, convention != null ? convention.Object : null, (int) duration, metadata.Object);
+            return (Result)Module1.ManualTriggerConfigure(Object, convention != null ? convention.Object : null, duration, metadata.Object);
         }
         
         /// <summary>
@@ -109,11 +109,10 @@ namespace Obratia.Managed.Pipeline
         {
             get
             {
-                Dib.CPipelineClip* pClip = null;
                 PipelineClip clip = null;
                 // The native clip is released only after the managed wrapper has been built from
                 // it. Swapping these steps would leave the wrapper holding a released pointer.
-                pClip = Module1.ManualTriggerGetClip(Object);
+                Dib.CPipelineClip* pClip = Module1.ManualTriggerGetClip(Object);
                 if (pClip != null)
                     clip = new PipelineClip(pClip);
                 if (pClip != null)

@@ -13,8 +13,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				// text stays referenced until the native call returns, so the pointer taken from
 				// it is live for the duration of the call.
 				Module1.PipelineMetadataSetTitle(this.Object, Module1.StringGetSBytePointer(text.Object));
@@ -25,8 +24,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetAuthor(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -35,8 +33,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetComment(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -45,8 +42,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetCopyright(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -55,8 +51,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetDescription(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -65,8 +60,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetKeywords(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -75,8 +69,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetLocation(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -85,8 +78,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetSubject(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -95,8 +87,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetCategory(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -105,8 +96,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetLanguage(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -115,8 +105,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetRating(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}
@@ -125,8 +114,7 @@ namespace Obratia.Managed.Pipeline
 		{
 			set
 			{
-				String text = null;
-				text = String.FromString(value);
+				String text = String.FromString(value);
 				Module1.PipelineMetadataSetOwner(this.Object, Module1.StringGetSBytePointer(text.Object));
 			}
 		}

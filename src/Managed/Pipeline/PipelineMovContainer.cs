@@ -49,9 +49,9 @@ namespace Obratia.Managed.Pipeline
 		/// The try/finally makes the base still release the native object if managed cleanup
 		/// throws.
 		/// </summary>
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool o)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if ( o )
+			if ( disposing )
 			{
 				try { DisposeManaged(); }
 				finally { base.Dispose( true ); }

@@ -103,21 +103,21 @@ namespace Obratia.Managed.Pipeline
         #region Constructors
 
         /// <summary>
-        /// finalized becomes true only after the fields are initialised; if anything throws before
+        /// constructed becomes true only after the fields are initialised; if anything throws before
         /// that, the finally releases the base handle so the native frame reference is not leaked.
         /// </summary>
         internal unsafe PipelinePcmAudioFrame(CPipelinePcmAudioFrame* frame)
             : base((CRtpAudioFrame*)frame)
         {
-            bool finalized = false;
+            bool constructed = false;
             try
             {
                 monitor = null;
-                finalized = true;
+                constructed = true;
             }
             finally
             {
-                if (!finalized)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -277,14 +277,12 @@ namespace Obratia.Managed.Pipeline
         /// <returns>A pointer to the specified atom item.</returns>
         public unsafe Obratia.Managed.Media.Atom GetAtom(Media.AtomType type)
         {
-            CAtom* atom = null;
             Media.Atom ret = null;
 
             // The atom reference returned by the native call is released below, after it has been
             // wrapped.
-            atom = Module1.PipelineAtomFrameGetAtom(Object, (uint)type);
+            CAtom* atom = Module1.PipelineAtomFrameGetAtom(Object, (uint)type);
 
-            ret = null;
             // Sony atoms get the DefaultAtom wrapper; every other type uses the plain Atom
             // wrapper.
             switch (type)

@@ -102,11 +102,10 @@ namespace Obratia.Managed.Pipeline
         {
             set
             {
-                String assign = null;
-                assign = String.FromString(value);
-                // The pointer comes from the local assign, so the native side must copy the path
-                // before assign can be collected.
-                Module1.NetworkAttachedStorageSetPath(Object, Module1.StringGetSBytePointer(assign.Object));
+                String text = String.FromString(value);
+                // The pointer comes from the local text, so the native side must copy the path
+                // before text can be collected.
+                Module1.NetworkAttachedStorageSetPath(Object, Module1.StringGetSBytePointer(text.Object));
             }
         }
 

@@ -134,9 +134,9 @@ namespace Obratia.Managed.PipelineFramework
             switch (frameType)
             {
                 case PipelineFrameType.PipelineFrameVideo:
-                    return ((Pipeline.PipelineCallback)videoFrameDelegate)( context, new PipelineFrame(frame) );
+                    return videoFrameDelegate( context, new PipelineFrame(frame) );
                 case PipelineFrameType.PipelineFrameAudio:
-                    return ((Pipeline.PipelineCallback)audioFrameDelegate)( context, new PipelineFrame(frame) );
+                    return audioFrameDelegate( context, new PipelineFrame(frame) );
             }
             
             return Result.UNSPECIFIED_ERROR; 
@@ -157,9 +157,7 @@ namespace Obratia.Managed.PipelineFramework
         /// </summary>
         unsafe static public Pipeline Create (string host, PipelineTimeBase timeBase, Object context)
         {
-            Pipeline p = null;
-            
-            p = new Pipeline (host, timeBase, context);
+            Pipeline p = new Pipeline (host, timeBase, context);
             if (p.pipeline == null)
                 return null;
             else

@@ -12,9 +12,9 @@ namespace Obratia.Managed.PipelineFramework
     {
         unsafe private CRtpFrame* pipelineFrame;
 
-        unsafe internal PipelineFrame( CRtpFrame* PipelineFrame )
+        unsafe internal PipelineFrame( CRtpFrame* frame )
 		{
-			pipelineFrame = PipelineFrame;
+			pipelineFrame = frame;
 		}
 
         unsafe public IntPtr Buffer
@@ -24,7 +24,7 @@ namespace Obratia.Managed.PipelineFramework
         
         unsafe public Int32 Length
         {
-            get { if( pipelineFrame == null ) return 0; else return (Int32) Module1.PipelineFrameGetLength(pipelineFrame); }
+            get { if( pipelineFrame == null ) return 0; else return Module1.PipelineFrameGetLength(pipelineFrame); }
 
         }
 

@@ -32,7 +32,7 @@ namespace Obratia.Managed.WebCamFramework
         
         unsafe public Int32 Length
         {
-            get { if( webCamFrame == null ) return 0; else return (Int32) Module1.WebCamFrameGetLength(webCamFrame); }
+            get { if( webCamFrame == null ) return 0; else return Module1.WebCamFrameGetLength(webCamFrame); }
         }
 
         unsafe public WebCamVideoFormat VideoFormat
@@ -86,9 +86,9 @@ namespace Obratia.Managed.WebCamFramework
             switch (frameType )
             {
                 case WebCamFrameType.WebCamFrameVideo:
-                    return  ((WebCamCallback)videoFrameDelegate)(context, new WebCamFrame(frame));
+                    return  videoFrameDelegate(context, new WebCamFrame(frame));
                 case WebCamFrameType.WebCamFrameAudio:
-                    return ((WebCamCallback)audioFrameDelegate)(context, new WebCamFrame(frame));
+                    return audioFrameDelegate(context, new WebCamFrame(frame));
             }
 
             return Result.UNSPECIFIED_ERROR; 
@@ -108,12 +108,11 @@ namespace Obratia.Managed.WebCamFramework
         /// </summary>
         unsafe static public WebCam Create (string host, string presentation, Object context)
         {
-            WebCam a = null;
-            a = new WebCam (host, presentation, context);
-            if (a.webCam == null)
+            WebCam webCam = new WebCam (host, presentation, context);
+            if (webCam.webCam == null)
                 return null;
             else
-                return a;
+                return webCam;
         }
 
         /// <summary>
