@@ -4,7 +4,7 @@ using Obratia.Dib;
 using Obratia.Managed.Pipeline;
 using MediaAudio = Obratia.Managed.Media.AudioFormat;
 using MediaVideo = Obratia.Managed.Media.VideoFormat;
-using Quality = Obratia.Managed.Pipeline.PipelineQuickTimePresentation.VideoCategory;
+using VideoCategory = Obratia.Managed.Pipeline.PipelineQuickTimePresentation.VideoCategory;
 
 /// <summary>
 /// The QuickTime presentation's format descriptions, and what each container takes.
@@ -23,11 +23,12 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Each category by the start of the format's name, in the order they are tried.
 	/// </summary>
-	private static readonly (string Prefix, Quality Category)[] Categories =
+	private static readonly (string Prefix, VideoCategory Category)[] Categories =
 	{
-		("YUV", Quality.YUV), ("DVCProHD", Quality.DVCProHD), ("DVCPro", Quality.DVCPro), ("DVC25Pro", Quality.DVCPro),
-		("DVC", Quality.DV), ("DVS", Quality.DV), ("IMX", Quality.IMX), ("ProRes", Quality.ProRes), ("DNxHD", Quality.DNxHD),
-		("MJPEG", Quality.MJPEG), ("MPEG2IFrame", Quality.IFrameMpeg2), ("AVCIntra", Quality.AVCIntra), ("XDCAM", Quality.Mpeg2LongGOP),
+		("YUV", VideoCategory.YUV), ("DVCProHD", VideoCategory.DVCProHD), ("DVCPro", VideoCategory.DVCPro),
+		("DVC25Pro", VideoCategory.DVCPro), ("DVC", VideoCategory.DV), ("DVS", VideoCategory.DV), ("IMX", VideoCategory.IMX),
+		("ProRes", VideoCategory.ProRes), ("DNxHD", VideoCategory.DNxHD), ("MJPEG", VideoCategory.MJPEG),
+		("MPEG2IFrame", VideoCategory.IFrameMpeg2), ("AVCIntra", VideoCategory.AVCIntra), ("XDCAM", VideoCategory.Mpeg2LongGOP),
 	};
 
 	/// <summary>

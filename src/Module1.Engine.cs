@@ -2,6 +2,13 @@ using System;
 using System.Collections.Generic;
 using Obratia.Dib;
 using Obratia.Stubs;
+using Obratia.Managed.Pipeline;
+using AtomType = Obratia.Managed.Media.AtomType;
+using ClipEventCode = Obratia.Managed.Pipeline.PipelineClipEvent.EventCode;
+using ClipState = Obratia.Managed.Pipeline.PipelineClip.ClipState;
+using MediaAudio = Obratia.Managed.Media.AudioFormat;
+using MediaType = Obratia.Managed.Net.RtpFrame.MediaType;
+using Result = Obratia.Managed.Result;
 
 /// <summary>
 /// Presentations, engines and their devices, triggers, clips, metadata, events and device messages.
@@ -173,7 +180,7 @@ internal unsafe partial class Module1
 		result = 0;
 		if (EngineDevice(e) != null)
 		{
-			result = -19010;
+			result = (int)Result.INVALID_OPERATION;
 			return null;
 		}
 		RaiseState(e, CPipelineEngine.State.Setup);
@@ -181,7 +188,7 @@ internal unsafe partial class Module1
 		CaptureDevice device = CaptureDevice.Connect(p == null ? null : StringText(p->Host));
 		if (device == null)
 		{
-			result = RaiseError(e, -19000);
+			result = RaiseError(e, (int)Result.UNSPECIFIED_ERROR);
 			RaiseState(e, CPipelineEngine.State.Idle);
 			return null;
 		}
@@ -195,8 +202,7 @@ internal unsafe partial class Module1
 	private static int EngineRun(CPipelineEngine* e, CaptureDevice device, CPipelineEngine.State state)
 	{
 		RaiseState(e, state);
-		int address = (int)e;
-		device.Open(PresentationFrameRate((CPipelinePresentation*)e->Presentation), frame => EngineFrame((CPipelineEngine*)address, frame));
+		device.Open(PresentationFrameRate((CPipelinePresentation*)e->Presentation), frame => EngineFrame(e, frame));
 		return 0;
 	}
 
@@ -232,7 +238,7 @@ internal unsafe partial class Module1
 		if (device.Deck.Tape == null)
 		{
 			RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceTapeOutEvent>(ClassId.CPipelineDeviceTapeOutEvent, 0));
-			return EngineStop(e, RaiseError(e, -19010));
+			return EngineStop(e, RaiseError(e, (int)Result.INVALID_OPERATION));
 		}
 		CPipelineLogDeviceTapeEvent* tape = EventCreate<CPipelineLogDeviceTapeEvent>(ClassId.CPipelineLogDeviceTapeEvent, 0);
 		CString* name = StringCreate(device.Deck.Tape);
@@ -241,7 +247,7 @@ internal unsafe partial class Module1
 		ObjectAddRef((CObject*)tape);
 		RaiseEvent(e, (CEvent*)tape);
 		device.Deck.Tape = StringText(*(int*)((byte*)tape + 20));
-		bool eject = GetTapeEventSecondaryFlag(tape) || (!GetTapeEventFlag(tape) && GetLogDeviceAutomaticEject(logDevice));
+		bool eject = GetTapeEventRejected(tape) || (!GetTapeEventAccepted(tape) && GetLogDeviceAutomaticEject(logDevice));
 		ObjectDestroy((CObject*)tape);
 		if (eject)
 		{
@@ -250,7 +256,7 @@ internal unsafe partial class Module1
 			return EngineStop(e, 0);
 		}
 		if (EngineSend(e, device, SonyBlock(0x20, 0x01)) != 0)
-			return EngineStop(e, -19006);
+			return EngineStop(e, (int)Result.NOT_SUPPORTED);
 		((CPipelineDevice*)logDevice)->Current = CPipelineDevice.State.Recording;
 		return EngineRun(e, device, CPipelineEngine.State.Capture);
 	}
@@ -281,7 +287,7 @@ internal unsafe partial class Module1
 		foreach (byte[] block in edit)
 		{
 			if (EngineSend(e, device, block) != 0)
-				return EngineStop(e, RaiseError(e, -19006));
+				return EngineStop(e, RaiseError(e, (int)Result.NOT_SUPPORTED));
 			if (block == edit[0])
 				((CPipelineDevice*)printDevice)->Current = CPipelineDevice.State.Cued;
 		}
@@ -303,7 +309,7 @@ internal unsafe partial class Module1
 	private static int EngineSend(CPipelineEngine* e, CaptureDevice device, byte[] command)
 	{
 		byte[] reply = device.Deck.Execute(command);
-		CRtpFrame* frame = FrameCreate(ClassId.CPipelineSonyFrame, 3, reply, 0);
+		CRtpFrame* frame = FrameCreate(ClassId.CPipelineSonyFrame, (int)MediaType.Application, reply, 0);
 		frame->Format = 0x736F6E79;
 		RaiseFrame(e, frame);
 		ObjectDestroy((CObject*)frame);
@@ -313,8 +319,8 @@ internal unsafe partial class Module1
 				RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceLocalEvent>(ClassId.CPipelineDeviceLocalEvent, 0));
 			else if (device.Deck.RecordInhibit && command.Length > 1 && command[0] == 0x20 && (command[1] == 0x02 || command[1] == 0x42))
 				RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceRecordInhibitEvent>(ClassId.CPipelineDeviceRecordInhibitEvent, 0));
-			RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceFailedEvent>(ClassId.CPipelineDeviceFailedEvent, device.Deck.Local ? 2 : 1));
-			return -19006;
+			RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceFailedEvent>(ClassId.CPipelineDeviceFailedEvent, (int)(device.Deck.Local ? PipelineDeviceFailedEvent.ReasonCode.Local : PipelineDeviceFailedEvent.ReasonCode.Command)));
+			return (int)Result.NOT_SUPPORTED;
 		}
 		if (command[0] == 0x20 && command[1] == 0x0F)
 			RaiseEvent(e, (CEvent*)EventCreate<CPipelineDeviceTapeOutEvent>(ClassId.CPipelineDeviceTapeOutEvent, 0));
@@ -324,10 +330,10 @@ internal unsafe partial class Module1
 	internal static int PipelineEngineSendMessage(CPipelineEngine* e, CPipelineDeviceMessage* message)
 	{
 		if (message == null)
-			return -19004;
+			return (int)Result.ARGUMENT_NULL;
 		CaptureDevice device = EngineDevice(e);
 		if (device == null)
-			return -19010;
+			return (int)Result.INVALID_OPERATION;
 		byte[] command = new byte[message->Length];
 		for (int i = 0; i < command.Length; i++)
 			command[i] = message->Bytes[i];
@@ -357,19 +363,19 @@ internal unsafe partial class Module1
 		switch (frame.Kind)
 		{
 			case DeviceFrameKind.Video:
-				record = FrameCreate(ClassId.CRtpVideoFrame, 2, frame.Data, frame.Number);
+				record = FrameCreate(ClassId.CRtpVideoFrame, (int)MediaType.Video, frame.Data, frame.Number);
 				break;
 			case DeviceFrameKind.Audio:
-				record = FrameCreate(ClassId.CPipelinePcmAudioFrame, 1, frame.Data, frame.Number);
-				record->Format = 1936684916;
+				record = FrameCreate(ClassId.CPipelinePcmAudioFrame, (int)MediaType.Audio, frame.Data, frame.Number);
+				record->Format = (uint)MediaAudio.Int16Little;
 				record->Channels = frame.Channels;
 				record->Rate = frame.Rate;
 				break;
 			default:
-				record = FrameCreate(ClassId.CPipelineAtomFrame, 3, null, frame.Number);
+				record = FrameCreate(ClassId.CPipelineAtomFrame, (int)MediaType.Application, null, frame.Number);
 				record->Format = 0x61746F6D;
-				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, 1936682617, device == null ? new byte[0] : device.Deck.Execute(SonyBlock(0x61, 0x0C, 0x01)));
-				CAtom* time = AtomCreate(ClassId.CAtom, 1953066341, frame.Data);
+				CAtom* sony = AtomCreate(ClassId.CDefaultAtom, (uint)AtomType.Sony, device == null ? new byte[0] : device.Deck.Execute(SonyBlock(0x61, 0x0C, 0x01)));
+				CAtom* time = AtomCreate(ClassId.CAtom, (uint)AtomType.Time, frame.Data);
 				time->Next = (int)sony;
 				record->Atoms = (int)time;
 				break;
@@ -407,22 +413,22 @@ internal unsafe partial class Module1
 	internal static int TriggerEngineAddTrigger(CPipelineTriggerEngine* e, CPipelineTrigger* trigger)
 	{
 		if (trigger == null)
-			return -19004;
+			return (int)Result.ARGUMENT_NULL;
 		int result = 0;
-		ObjectGetFlags((CObject*)e);
+		ObjectLock((CObject*)e);
 		int* slots = (int*)((byte*)e + 4252);
 		for (int i = 0; i < e->Count; i++)
 			if (slots[i] == (int)trigger)
-				result = -19010;
+				result = (int)Result.INVALID_OPERATION;
 		if (result == 0 && e->Count == CPipelineTriggerEngine.MaximumTriggers)
-			result = -19008;
+			result = (int)Result.ARRAY_FULL;
 		if (result == 0)
 		{
 			ObjectAddRef((CObject*)trigger);
 			slots[e->Count++] = (int)trigger;
 			trigger->Engine = (int)e;
 		}
-		ObjectGetState((CObject*)e);
+		ObjectUnlock((CObject*)e);
 		return result;
 	}
 
@@ -431,8 +437,8 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static int TriggerEngineRemoveTrigger(CPipelineTriggerEngine* e, CPipelineTrigger* trigger)
 	{
-		int result = -19010;
-		ObjectGetFlags((CObject*)e);
+		int result = (int)Result.INVALID_OPERATION;
+		ObjectLock((CObject*)e);
 		int* slots = (int*)((byte*)e + 4252);
 		for (int i = 0; i < e->Count; i++)
 		{
@@ -446,7 +452,7 @@ internal unsafe partial class Module1
 			result = 0;
 			break;
 		}
-		ObjectGetState((CObject*)e);
+		ObjectUnlock((CObject*)e);
 		return result;
 	}
 
@@ -455,12 +461,12 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static int TriggerEngineClearTriggers(CPipelineTriggerEngine* e)
 	{
-		ObjectGetFlags((CObject*)e);
+		ObjectLock((CObject*)e);
 		int* slots = (int*)((byte*)e + 4252);
 		for (int i = 0; i < e->Count; i++)
 			if (((CPipelineTrigger*)slots[i])->Engine == (int)e)
 				((CPipelineTrigger*)slots[i])->Engine = 0;
-		ObjectGetState((CObject*)e);
+		ObjectUnlock((CObject*)e);
 		return ClearTriggers(e);
 	}
 
@@ -489,11 +495,11 @@ internal unsafe partial class Module1
 	private static int TriggerStart(CPipelineTrigger* t, CPipelineFileNamingConvention* convention, int duration, CPipelineMetadata* metadata)
 	{
 		if (duration < 0 || duration == 1)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		if (duration > MaximumClipFrames)
-			return -19006;
-		int result = -19010;
-		ObjectGetFlags((CObject*)t);
+			return (int)Result.NOT_SUPPORTED;
+		int result = (int)Result.INVALID_OPERATION;
+		ObjectLock((CObject*)t);
 		if (t->Current != CPipelineTrigger.State.Active)
 		{
 			HoldSlot(&t->Convention, (CObject*)convention);
@@ -505,7 +511,7 @@ internal unsafe partial class Module1
 			t->Current = CPipelineTrigger.State.Active;
 			result = 0;
 		}
-		ObjectGetState((CObject*)t);
+		ObjectUnlock((CObject*)t);
 		return result;
 	}
 
@@ -514,14 +520,14 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static int TriggerStop(CPipelineTrigger* t)
 	{
-		int result = -19010;
-		ObjectGetFlags((CObject*)t);
+		int result = (int)Result.BAD_ORDER_ERROR;
+		ObjectLock((CObject*)t);
 		if (t->Current == CPipelineTrigger.State.Active)
 		{
 			TriggerComplete(t);
 			result = 0;
 		}
-		ObjectGetState((CObject*)t);
+		ObjectUnlock((CObject*)t);
 		return result;
 	}
 
@@ -529,19 +535,19 @@ internal unsafe partial class Module1
 	{
 		CPipelineClip* clip = (CPipelineClip*)t->Clip;
 		t->Current = CPipelineTrigger.State.Completed;
-		bool opened = clip->State == 2;
-		clip->State = 4;
+		bool opened = clip->State == (int)ClipState.Opened;
+		clip->State = (int)ClipState.Closed;
 		if (opened && t->Engine != 0)
-			RaiseClipEvent((CPipelineEngine*)t->Engine, clip, 2);
+			RaiseClipEvent((CPipelineEngine*)t->Engine, clip, (int)ClipEventCode.Close);
 	}
 
 	private static CPipelineClip* TriggerGetClip(CPipelineTrigger* t)
 	{
-		ObjectGetFlags((CObject*)t);
+		ObjectLock((CObject*)t);
 		CPipelineClip* clip = (CPipelineClip*)t->Clip;
 		if (clip != null)
 			ObjectAddRef((CObject*)clip);
-		ObjectGetState((CObject*)t);
+		ObjectUnlock((CObject*)t);
 		return clip;
 	}
 
@@ -561,12 +567,12 @@ internal unsafe partial class Module1
 	internal static void ManualTriggerFire(CPipelineManualTrigger* t)
 	{
 		CPipelineTrigger* trigger = (CPipelineTrigger*)t;
-		ObjectGetFlags((CObject*)t);
+		ObjectLock((CObject*)t);
 		if (trigger->Current == CPipelineTrigger.State.Active)
 			TriggerComplete(trigger);
 		ReleaseSlot(&trigger->Clip);
 		trigger->Current = CPipelineTrigger.State.Waiting;
-		ObjectGetState((CObject*)t);
+		ObjectUnlock((CObject*)t);
 	}
 
 	internal static CPipelineClip* ManualTriggerGetClip(CPipelineManualTrigger* t)
@@ -597,50 +603,50 @@ internal unsafe partial class Module1
 	private static void TriggersWrite(CPipelineTriggerEngine* e, CRtpFrame* frame, DeviceFrameKind kind)
 	{
 		List<int> triggers = new List<int>();
-		ObjectGetFlags((CObject*)e);
+		ObjectLock((CObject*)e);
 		for (int i = 0; i < e->Count; i++)
 		{
 			int trigger = *(int*)((byte*)e + 4252 + i * 4);
 			ObjectAddRef((CObject*)trigger);
 			triggers.Add(trigger);
 		}
-		ObjectGetState((CObject*)e);
+		ObjectUnlock((CObject*)e);
 		foreach (int address in triggers)
 		{
 			CPipelineTrigger* t = (CPipelineTrigger*)address;
-			ObjectGetFlags((CObject*)t);
+			ObjectLock((CObject*)t);
 			CPipelineClip* clip = (CPipelineClip*)t->Clip;
 			if (t->Current == CPipelineTrigger.State.Active && clip != null)
 			{
 				if (kind != DeviceFrameKind.Video)
 				{
-					if (clip->State == 2)
+					if (clip->State == (int)ClipState.Opened)
 						ClipJoin(clip, frame, kind);
 				}
 				else if (t->Duration > 0 && clip->Frames >= t->Duration)
 					TriggerComplete(t);
 				else
 				{
-					if (clip->State == 0)
+					if (clip->State == (int)ClipState.Waiting)
 					{
-						clip->State = 2;
-						HoldSlot(&clip->Presentation, (CObject*)((CPipelineEngine*)e)->Presentation);
+						clip->State = (int)ClipState.Opened;
+						HoldSlot(&clip->Presentation, (CObject*)e->Base.Presentation);
 						TimeCodeSetFromSeconds(&clip->MediaStart, PresentationFrameRate((CPipelinePresentation*)clip->Presentation), true);
 						clip->MediaStart.Frames = frame->TimeCode;
-						((CPipelineEngine*)e)->Clips++;
-						RaiseClipEvent((CPipelineEngine*)e, clip, 0);
+						e->Base.Clips++;
+						RaiseClipEvent((CPipelineEngine*)e, clip, (int)ClipEventCode.Open);
 					}
 					ClipAppend(clip, frame);
 					if (t->Duration > 0)
 					{
-						CPipelineWriterEvent* progress = EventCreate<CPipelineWriterEvent>(ClassId.CPipelineWriterEvent, 1);
+						CPipelineWriterEvent* progress = EventCreate<CPipelineWriterEvent>(ClassId.CPipelineWriterEvent, (int)PipelineWriterEvent.EventCode.Progress);
 						HoldSlot(&progress->Base.Clip, (CObject*)clip);
 						progress->Progress = (double)clip->Frames / t->Duration;
 						RaiseEvent((CPipelineEngine*)e, (CEvent*)progress);
 					}
 				}
 			}
-			ObjectGetState((CObject*)t);
+			ObjectUnlock((CObject*)t);
 			ObjectDestroy((CObject*)t);
 		}
 	}
@@ -776,7 +782,7 @@ internal unsafe partial class Module1
 	{
 		int index = time.Frames - clip->MediaStart.Frames;
 		if (index < 0 || index > clip->Frames)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		clip->Reader = index;
 		return 0;
 	}
@@ -788,7 +794,7 @@ internal unsafe partial class Module1
 	{
 		int index = time.Frames - clip->MediaStart.Frames;
 		if (index < 0 || index >= clip->Frames)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		int* slots = (int*)clip->Slots + index * 3;
 		FrameCopy((CRtpFrame*)video, (CRtpFrame*)slots[0]);
 		FrameCopy((CRtpFrame*)audio, (CRtpFrame*)slots[1]);

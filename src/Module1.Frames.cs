@@ -2,6 +2,9 @@ using System;
 using Obratia.Dib;
 using Obratia.Managed.WebCamFramework;
 using Obratia.Stubs;
+using MediaAudio = Obratia.Managed.Media.AudioFormat;
+using MediaType = Obratia.Managed.Net.RtpFrame.MediaType;
+using Result = Obratia.Managed.Result;
 
 /// <summary>
 /// Frames and atoms, the frame and webcam clients, and the audio meter.
@@ -121,7 +124,7 @@ internal unsafe partial class Module1
 	internal static int PipelineOpen(_Pipeline* p)
 	{
 		if (Attached.ContainsKey((int)p))
-			return -19010;
+			return (int)Result.INVALID_OPERATION;
 		CaptureDevice device = CaptureDevice.Connect(StringText(p->Host));
 		Attached[(int)p] = device;
 		void* callback = p->Callback;
@@ -129,7 +132,7 @@ internal unsafe partial class Module1
 		{
 			if (frame.Kind != DeviceFrameKind.Video && frame.Kind != DeviceFrameKind.Audio)
 				return;
-			CRtpFrame* record = FrameCreate(frame.Kind == DeviceFrameKind.Video ? ClassId.CRtpVideoFrame : ClassId.CPipelinePcmAudioFrame, frame.Kind == DeviceFrameKind.Video ? 2 : 1, frame.Data, frame.Number);
+			CRtpFrame* record = FrameCreate(frame.Kind == DeviceFrameKind.Video ? ClassId.CRtpVideoFrame : ClassId.CPipelinePcmAudioFrame, (int)(frame.Kind == DeviceFrameKind.Video ? MediaType.Video : MediaType.Audio), frame.Data, frame.Number);
 			if (frame.Kind == DeviceFrameKind.Video)
 				HandlePipelineVideoFrame(callback, record);
 			else
@@ -171,7 +174,7 @@ internal unsafe partial class Module1
 	{
 		CWebCamClient* client = (CWebCamClient*)handle;
 		if (Attached.ContainsKey((int)client))
-			return -19010;
+			return (int)Result.INVALID_OPERATION;
 		CaptureDevice device = CaptureDevice.Connect(StringText(client->Host));
 		Attached[(int)client] = device;
 		SetWebCamOpen(client, true);
@@ -185,7 +188,7 @@ internal unsafe partial class Module1
 			byte[] data = new byte[start.Length + frame.Data.Length];
 			start.CopyTo(data, 0);
 			frame.Data.CopyTo(data, start.Length);
-			CRtpFrame* record = FrameCreate(ClassId.CRtpVideoFrame, 2, data, frame.Number);
+			CRtpFrame* record = FrameCreate(ClassId.CRtpVideoFrame, (int)MediaType.Video, data, frame.Number);
 			record->Format = format;
 			HandleWebCamVideoFrame(callback, record);
 		});
@@ -234,12 +237,12 @@ internal unsafe partial class Module1
 	{
 		CRtpFrame* frame = (CRtpFrame*)pcm;
 		if (frame == null)
-			return -19004;
-		if (frame->Format != 1936684916)
-			return -19006;
+			return (int)Result.ARGUMENT_NULL;
+		if (frame->Format != (uint)MediaAudio.Int16Little)
+			return (int)Result.NOT_SUPPORTED;
 		int channels = frame->Channels;
 		if (channels < 1 || channels > 16)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		short* samples = (short*)frame->Buffer;
 		int count = frame->Length / 2 / channels;
 		meter->Channels = channels;

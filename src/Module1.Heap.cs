@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Obratia.Dib;
+using Result = Obratia.Managed.Result;
 
 /// <summary>
 /// The native heap and the object model. The module keeps pointers in 4-byte fields, so every
@@ -34,7 +35,7 @@ internal unsafe partial class Module1
 	{
 		object device;
 		if (!Attached.TryRemove(record, out device))
-			return -19010;
+			return (int)Result.BAD_ORDER_ERROR;
 		((Obratia.Stubs.CaptureDevice)device).Close();
 		return 0;
 	}
@@ -142,7 +143,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Takes the record's lock (re-entrant for the thread that holds it); 0 once held.
 	/// </summary>
-	internal static int ObjectGetFlags(CObject* o)
+	internal static int ObjectLock(CObject* o)
 	{
 		int self = Environment.CurrentManagedThreadId;
 		if (Volatile.Read(ref o->LockOwner) != self)
@@ -156,9 +157,9 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Gives back the lock that ObjectGetFlags took.
+	/// Gives back the lock that ObjectLock took.
 	/// </summary>
-	internal static int ObjectGetState(CObject* o)
+	internal static int ObjectUnlock(CObject* o)
 	{
 		if (--o->LockDepth == 0)
 			Volatile.Write(ref o->LockOwner, 0);

@@ -3,6 +3,7 @@ using Obratia.Dib;
 using System.Runtime.InteropServices;
 using Obratia.Managed.Pipeline;
 using MediaVideo = Obratia.Managed.Media.VideoFormat;
+using Result = Obratia.Managed.Result;
 
 internal partial class Module1
 {
@@ -426,7 +427,7 @@ internal partial class Module1
 		// 49151 pass and anything above is rejected. For example, 80 returns
 		// ARGUMENT_OUT_OF_RANGE, 8080 is stored, and 0 is stored.
 		if (port > 1 && port < 1024 || port > 49151)
-			return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		*(ushort*)((byte*)o + 16) = port;
 		return 0;
 	}
@@ -449,23 +450,23 @@ internal partial class Module1
 			return null;
 
 		CPipelineTrigger* trigger = null;
-		// The slot is read only when the flags call is non-negative. A trigger returned this way
+		// The slot is read only when the lock call is non-negative. A trigger returned this way
 		// carries an added reference that the caller owns.
-		if (ObjectGetFlags((CObject*)o) >= 0)
+		if (ObjectLock((CObject*)o) >= 0)
 		{
 			trigger = (CPipelineTrigger*)(*(int*)((byte*)o + 4252 + index * 4));
 			if (trigger != null)
 				ObjectAddRef((CObject*)trigger);
 		}
-		// This runs on every path after the flags call, whether or not a trigger was read.
-		ObjectGetState((CObject*)o);
+		// This runs on every path after the lock call, whether or not a trigger was read.
+		ObjectUnlock((CObject*)o);
 		return trigger;
 	}
 	unsafe internal static int ClearTriggers(CPipelineTriggerEngine* o)
 	{
 		// A negative code leaves every slot and the count untouched, and that code is returned as
 		// is.
-		int code = ObjectGetFlags((CObject*)o);
+		int code = ObjectLock((CObject*)o);
 		if (code >= 0)
 		{
 			int* triggers = (int*)((byte*)o + 4252);
@@ -482,7 +483,7 @@ internal partial class Module1
 			}
 			*(int*)((byte*)o + 4248) = 0;
 		}
-		ObjectGetState((CObject*)o);
+		ObjectUnlock((CObject*)o);
 		return code;
 	}
 	#endregion
@@ -511,20 +512,20 @@ internal partial class Module1
 		*slot = (int)name;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetTapeEventFlag(CPipelineLogDeviceTapeEvent* o)  // get
+	unsafe internal static bool GetTapeEventAccepted(CPipelineLogDeviceTapeEvent* o)  // get
 	{
 		return *((byte*)o + 24) != 0;
 	}
-	unsafe internal static void SetTapeEventFlag(CPipelineLogDeviceTapeEvent* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetTapeEventAccepted(CPipelineLogDeviceTapeEvent* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
 		*(bool*)((byte*)o + 24) = value;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
-	unsafe internal static bool GetTapeEventSecondaryFlag(CPipelineLogDeviceTapeEvent* o)  // get
+	unsafe internal static bool GetTapeEventRejected(CPipelineLogDeviceTapeEvent* o)  // get
 	{
 		return *((byte*)o + 25) != 0;
 	}
-	unsafe internal static void SetTapeEventSecondaryFlag(CPipelineLogDeviceTapeEvent* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
+	unsafe internal static void SetTapeEventRejected(CPipelineLogDeviceTapeEvent* o, [MarshalAs(UnmanagedType.U1)] bool value)  // set
 	{
 		*(bool*)((byte*)o + 25) = value;
 	}
@@ -722,7 +723,7 @@ internal partial class Module1
 				*(int*)((byte*)o + 28) = (int)format;
 				return 0;
 			default:
-				return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
+				return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		}
 	}
 	unsafe internal static int SetQuickTimeFrameRate(CPipelineQuickTimePresentation* o, double value)  // set
@@ -738,7 +739,7 @@ internal partial class Module1
 			return 0;
 
 		*frameRate = previous;
-		return (int)Obratia.Managed.Result.ARGUMENT_OUT_OF_RANGE;
+		return (int)Result.ARGUMENT_OUT_OF_RANGE;
 	}
 	#endregion
 	unsafe internal static void InvokeStateChanged(void* context, CPipelineEngine.State state)

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Obratia.Dib;
+using Result = Obratia.Managed.Result;
 
 /// <summary>
 /// Native strings, byte arrays, GUIDs and timecodes.
@@ -189,7 +190,7 @@ internal unsafe partial class Module1
 	internal static int TimeCodeParseWithFlag(CTimeCode* t, sbyte* text, bool ignoreSeparators)
 	{
 		if (text == null)
-			return -19004;
+			return (int)Result.ARGUMENT_NULL;
 		string value = new string(text).Trim();
 		string[] parts;
 		if (ignoreSeparators)
@@ -199,7 +200,7 @@ internal unsafe partial class Module1
 				if (char.IsAsciiDigit(c))
 					digits.Append(c);
 			if (digits.Length != 8)
-				return -19003;
+				return (int)Result.ARGUMENT_OUT_OF_RANGE;
 			string d = digits.ToString();
 			parts = new[] { d.Substring(0, 2), d.Substring(2, 2), d.Substring(4, 2), d.Substring(6, 2) };
 		}
@@ -207,12 +208,12 @@ internal unsafe partial class Module1
 			parts = value.Split(':', ';', '.', ',');
 		int[] fields = new int[4];
 		if (parts.Length != 4)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		for (int i = 0; i < 4; i++)
 			if (parts[i].Length == 0 || parts[i].Length > 2 || !int.TryParse(parts[i], out fields[i]) || fields[i] < 0)
-				return -19003;
+				return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		if (fields[1] > 59 || fields[2] > 59 || fields[3] >= t->Modulus)
-			return -19003;
+			return (int)Result.ARGUMENT_OUT_OF_RANGE;
 		TimeCodeSetFields(t, fields[0], fields[1], fields[2], fields[3]);
 		return 0;
 	}

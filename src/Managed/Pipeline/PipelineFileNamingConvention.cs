@@ -95,12 +95,12 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				return Module1.GetTapeEventFlag(this.Object);
+				return Module1.GetTapeEventAccepted(this.Object);
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				Module1.SetTapeEventFlag(this.Object, value);
+				Module1.SetTapeEventAccepted(this.Object, value);
 			}
 		}
 
@@ -109,12 +109,12 @@ namespace Obratia.Managed.Pipeline
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				return Module1.GetTapeEventSecondaryFlag(this.Object);
+				return Module1.GetTapeEventRejected(this.Object);
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				Module1.SetTapeEventSecondaryFlag(this.Object, value);
+				Module1.SetTapeEventRejected(this.Object, value);
 			}
 		}
 	}
