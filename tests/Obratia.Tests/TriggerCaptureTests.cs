@@ -102,13 +102,11 @@ namespace Obratia.Tests
 				engine.StartCapture();
 				Assert.Equal(Result.OK, engine.SendSonyDeviceCommand(PipelineDeviceMessage.Play()));
 				recorder.WaitFor<RtpVideoFrame>();
-				Assert.Equal(CaptureDeviceChannels, ((CRtpFrame*)recorder.WaitFor<PipelinePcmAudioFrame>().Object)->Channels);
+				Assert.Equal(Obratia.Stubs.CaptureDevice.AudioChannels, ((CRtpFrame*)recorder.WaitFor<PipelinePcmAudioFrame>().Object)->Channels);
 				recorder.WaitFor<PipelineAtomFrame>();
 				recorder.WaitFor<PipelineSonyFrame>();
 			}
 		}
-
-		private const int CaptureDeviceChannels = Obratia.Stubs.CaptureDevice.AudioChannels;
 
 		[Fact]
 		public void WithoutADeviceCaptureFailsWithASessionError()
